@@ -1,0 +1,28 @@
+namespace Manage.Data.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class DetectionStateInfo : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(DetectionStateInfo));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201810160139066_DetectionStateInfo"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}
