@@ -34,7 +34,7 @@ namespace TaskCenter
 				// step 360 gives 14:00, 20:00, 02:00, 08:00.
 				DateTime tmpTime = StartTime == DateTime.MinValue || StartTime == DateTime.MaxValue ? DateTime.Today : StartTime;
 				DateTime tmpEndTime = tmpTime.AddMinutes(value);
-				while (value > 0 && (tmpEndTime - tmpTime.Date).TotalDays <= 1)
+				while (value > 0 && (tmpEndTime - tmpTime.Date).TotalDays <= 2)
 				{
 					// The key is seconds since midnight, so times that wrap past midnight map to
 					// the same key and are added only once.

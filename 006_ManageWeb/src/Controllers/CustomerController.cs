@@ -6,7 +6,7 @@ using Manage.Model.Common;
 using Manage.Model.Models;
 using Manage.Model.View;
 using Manage.Service;
-using Manage.TaskCenter;
+using TaskCenter;
 using Manage.Web.ViewModels;
 using Newtonsoft.Json;
 using OpenAuth.App;
