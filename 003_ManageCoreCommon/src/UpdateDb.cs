@@ -396,6 +396,44 @@ namespace Manage.Core.Common
                 roleValueSb.Append(
                     "CONSTRAINT [PK_dbo.ManagerRoleValue] PRIMARY KEY ([Id]))");
                 CreateTable(cmd, "ManagerRoleValue", roleValueSb.ToString());
+
+                //存储过程 SelectCount / ttt (AccessuserRepository.SelectCount)
+                // Both count the active units that pass the same filters as the paged
+                // StatisticsList; an empty or null parameter adds no filter. ttt takes two online
+                // states, SelectCount one. CreateTable only runs the script when the object is
+                // missing, which suits procedures as well.
+                var countSb = new StringBuilder();
+                countSb.Append("CREATE PROCEDURE [dbo].[{0}] @Name nvarchar(255) = NULL,@Province nvarchar(50) = NULL,@Concurrency nvarchar(50) = NULL,@Nodesktop nvarchar(50) = NULL,");
+                countSb.Append("@Shutdown nvarchar(50) = NULL,@Norigster nvarchar(50) = NULL,@Havesession nvarchar(50) = NULL,@HaveException nvarchar(50) = NULL,{1} AS ");
+                countSb.Append("select count(*) from (select *,");
+                countSb.Append("(case when InMaintenanceMode = 0 and DATEADD(MINUTE,5,LastActivityTime) >= GETDATE()");
+                countSb.Append(" then 1 when InMaintenanceMode = 0 and DATEADD(MINUTE,5,LastActivityTime) < GETDATE() then 2 else 3 end) OnlineState,");
+                countSb.Append("case when (select top 1 abnormalLevel from DetectionStateInfo where AccessUserID = uu.AccessUserID order by abnormalLevel desc) >2");
+                countSb.Append(" or (InMaintenanceMode = 0 and DATEADD(MINUTE,5,LastActivityTime) < GETDATE())");
+                countSb.Append(" or (DesktopNum = 0 and CloseNum = 0 and OpenNum = 0 and RegisterNum = 0 and NotRegisterNum = 0 and SessionNum = 0 and LastActivityTime is not null)");
+                countSb.Append(" then 1 else 0 end IsException from (");
+                countSb.Append("SELECT UnitName,AccessUserID,ConcurrencyNum,LastActivityTime,InMaintenanceMode,Province,");
+                countSb.Append("(select ISNULL(SUM(CountsOfTotal),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) DesktopNum,");
+                countSb.Append("(select ISNULL(SUM(CountsOfregist),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) RegisterNum,");
+                countSb.Append("(select ISNULL(SUM(CountsOfUnregist),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) NotRegisterNum,");
+                countSb.Append("(select COUNT(*) from Machines where DesktopGroupUid in (select Uid from DesktopGroup");
+                countSb.Append(" where AccessUserID = u.AccessUserID) and PowerState =4 and AccessUserID = u.AccessUserID) OpenNum,");
+                countSb.Append("(select ISNULL(SUM(CountsOfPowerFault),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) CloseNum,");
+                countSb.Append("(select ISNULL(SUM(CountsOfSession),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) SessionNum ");
+                countSb.Append("from Accessuser u where u.Actived = 1) uu) T ");
+                countSb.Append("where (ISNULL(@Name,'') = '' or UnitName like '%' + @Name + '%')");
+                countSb.Append(" and (ISNULL(@Province,'') = '' or Province = @Province)");
+                countSb.Append(" and (ISNULL(@Concurrency,'') = '' or ConcurrencyNum >= @Concurrency)");
+                countSb.Append(" and (ISNULL(@Nodesktop,'') = '' or DesktopNum >= @Nodesktop)");
+                countSb.Append(" and (ISNULL(@Shutdown,'') = '' or CloseNum >= @Shutdown)");
+                countSb.Append(" and (ISNULL(@Norigster,'') = '' or NotRegisterNum >= @Norigster)");
+                countSb.Append(" and (ISNULL(@Havesession,'') = '' or SessionNum >= @Havesession)");
+                countSb.Append(" and (ISNULL(@HaveException,'') = '' or IsException >= @HaveException)");
+                countSb.Append(" and ({2})");
+                CreateTable(cmd, "SelectCount", string.Format(countSb.ToString(), "SelectCount",
+                    "@Shcoolstatus nvarchar(50) = NULL", "ISNULL(@Shcoolstatus,'') = '' or OnlineState = @Shcoolstatus"));
+                CreateTable(cmd, "ttt", string.Format(countSb.ToString(), "ttt",
+                    "@Shcoolstatus1 nvarchar(50) = NULL,@Shcoolstatus2 nvarchar(50) = NULL", "OnlineState = @Shcoolstatus1 or OnlineState = @Shcoolstatus2"));
                 // VersionDes is already in the Accessuser create script. This call covers
                 // Accessuser tables created before that column was added to the script.
                 AddFeild(cmd, "Accessuser", "VersionDes", "nvarchar(1000)");

@@ -1,11 +1,19 @@
 using System;
 using System.Collections.Generic;
 using Manage.Model.Models;
+using Manage.Data.Infrastructure;
+using Manage.Data.Repositories;
+using Newtonsoft.Json;
+using Manage.Core.Common;
+using Manage.Data;
+using System.Data.Entity;
 
 namespace Manage.Service
 {
     /// <summary>
     /// Hypervisor state per site.
+    /// Contract for XenServerState records; Add, Update and Delete stage changes, which persist
+    /// only when Save is called.
     /// </summary>
     public interface IXenServerStateService
     {
@@ -19,6 +27,9 @@ namespace Manage.Service
 
         void Update(XenServerState model);
 
+        /// <summary>
+        /// Call after Add, Update or Delete to persist the pending changes.
+        /// </summary>
         void Save();
 
         /// <summary>

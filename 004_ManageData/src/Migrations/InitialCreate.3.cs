@@ -4,8 +4,7 @@ namespace Manage.Data.Migrations
     using System.Data.Entity.Migrations;
     using System.Data.Entity.Migrations.Infrastructure;
     
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.1.3-40302")]
-    public sealed partial class InitialCreate : DbMigration, IMigrationMetadata
+    public sealed partial class InitialCreate201708101842512 : DbMigration, IMigrationMetadata
     {
         public override void Up()
         {

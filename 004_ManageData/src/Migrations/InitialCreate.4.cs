@@ -3,7 +3,7 @@ namespace Manage.Data.Migrations
     using System;
     using System.Data.Entity.Migrations;
     
-    public partial class InitialCreate : DbMigration
+    public partial class AuthInitialCreate : DbMigration
     {
         /// <summary>
         /// Creates eleven tables that declare only primary keys. No foreign keys, indexes or column

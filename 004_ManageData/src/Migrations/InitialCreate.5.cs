@@ -6,9 +6,9 @@ using System.Resources;
 namespace Manage.Data.Migrations
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.1.3-40302")]
-    public sealed partial class InitialCreate : System.Data.Entity.Migrations.DbMigration, System.Data.Entity.Migrations.Infrastructure.IMigrationMetadata
+    public sealed partial class InitialCreate201503102227551 : System.Data.Entity.Migrations.DbMigration, System.Data.Entity.Migrations.Infrastructure.IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(InitialCreate));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(InitialCreate201503102227551));
         
         string IMigrationMetadata.Id
         {

@@ -6,9 +6,9 @@ namespace Manage.Data.Migrations
     using System.Resources;
     
     [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
-    public sealed partial class InitialCreate : DbMigration, IMigrationMetadata
+    public sealed partial class InitialCreate201708101842512 : DbMigration, IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(InitialCreate));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(InitialCreate201708101842512));
         
         string IMigrationMetadata.Id
         {

@@ -81,7 +81,6 @@ namespace Manage.Data.Repository
         public int SelectCount(string keyword, string province,string shcoolstatus,
             string concurrency, string nodesktop, string shutdown, string norigster, string havesession, string haveException)
         {
-            province = "湖南省";
             // This uses the same split rule as SearchParms. Two or more comma-separated statuses
             // choose the two-status procedure, and only the first two are passed.
             string[] OnlineStat = shcoolstatus.Split(',');

@@ -1,0 +1,10 @@
+namespace Manage.Core.Common
+{
+    /// <summary>
+    /// 日志类型
+    /// </summary>
+    public enum MsgType
+    {
+        Error
+    }
+}
