@@ -231,6 +231,8 @@ namespace TaskCenter
 		PerDay = 0,//每天执行
 		PerWeek = 1,//每周执行
 		PerMonth = 2,//每月执行
-		OneTimes = 3//一次性任务
+		OneTimes = 3,//一次性任务
+		Sequential = 4,
+		PeriodCycle = 5
 	}
 }

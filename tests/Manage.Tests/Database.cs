@@ -2,6 +2,8 @@ using System.Data.Entity;
 using Manage.Data;
 using Manage.Data.Infrastructure;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Manage.Tests
 {
     /// <summary>

@@ -10,8 +10,8 @@ using Manage.Web.Core;
 using Manage.Web.Filters;
 using Manage.Web.ViewModels;
 using Newtonsoft.Json;
-using OpenAuth.Repository.Domain;
-using User = OpenAuth.Repository.Domain.User;
+using Infrastructure;
+using User = Manage.Model.Models.User;
 
 namespace Manage.Web.Controllers
 {
@@ -104,7 +104,7 @@ namespace Manage.Web.Controllers
                     DateTime time = DateTime.Now.AddDays(10);
                     cookie.Expires = time;//有效期10天后
                     this.Response.Cookies.Add(cookie);
-                    OpenAuth.Repository.Domain.User uinfo = new User();
+                    Manage.Model.Models.User uinfo = new User();
                     // "system" is matched in any letter case and gets a user built here with an
                     // empty-GUID id instead of a lookup through App.
                     if (model.Username.ToLower() == "system") //系统用户

@@ -3,7 +3,7 @@ using Manage.Service;
 using Manage.Web.Core;
 using OpenAuth.App;
 using OpenAuth.App.Request;
-using OpenAuth.Repository.Domain;
+using Manage.Model.Models;
 using System;
 using System.Web;
 using System.Web.Http;

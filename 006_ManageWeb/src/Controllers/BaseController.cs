@@ -8,7 +8,6 @@ using Manage.Web.Filters;
 using OpenAuth.App;
 using OpenAuth.App.Response;
 using OpenAuth.App.SSO;
-using OpenAuth.Repository.Domain;
 using System;
 using System.Configuration;
 using System.Linq;

@@ -3,7 +3,7 @@ using Manage.Mvc.Models;
 using Manage.Service;
 using OpenAuth.App;
 using OpenAuth.App.Request;
-using OpenAuth.Repository.Domain;
+using Manage.Model.Models;
 using System;
 using System.Linq;
 using System.Web;
@@ -52,7 +52,7 @@ namespace Manage.Web.Controllers
 
         [HttpPost]
         [Authenticate]
-        public string Add(OpenAuth.Repository.Domain.Category obj)
+        public string Add(Manage.Model.Models.Category obj)
         {
             var result = new Infrastructure.Response();
             try
@@ -70,7 +70,7 @@ namespace Manage.Web.Controllers
 
         [HttpPost]
         [Authenticate]
-        public string Update(OpenAuth.Repository.Domain.Category obj)
+        public string Update(Manage.Model.Models.Category obj)
         {
             var result = new Infrastructure.Response();
             try

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using Manage.Web.Models;
+using Infrastructure;
 
 namespace Manage.Web.Controllers
 {

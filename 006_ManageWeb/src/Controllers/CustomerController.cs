@@ -12,13 +12,12 @@ using Newtonsoft.Json;
 using OpenAuth.App;
 using OpenAuth.App.Request;
 using OpenAuth.App.Response;
-using OpenAuth.Repository.Domain;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Web.Http;
+using FromUri = System.Web.Http.FromUriAttribute;
 using System.Web.Mvc;
 
 namespace Manage.Web.Controllers

@@ -7,7 +7,7 @@ using Infrastructure;
 using OpenAuth.App;
 using OpenAuth.App.Request;
 using OpenAuth.App.Response;
-using OpenAuth.Repository;
+using GlobalAuthDBContext = Manage.Data.ManageDbContext;
 using System;
 using Manage.Service;
 using Manage.Common;

@@ -11,7 +11,6 @@ using System.Web.Http;
 using System.Web.Mvc;
 using Manage.Service;
 using Manage.Common;
-using OpenAuth.Repository;
 
 namespace Manage.Web.Controllers
 {

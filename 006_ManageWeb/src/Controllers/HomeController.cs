@@ -19,7 +19,6 @@ using Manage.Web.Models;
 using System.ComponentModel.DataAnnotations;
 using Manage.Model.View;
 using System.Configuration;
-using OpenAuth.Repository.Domain;
 
 namespace Manage.Web.Controllers
 {
@@ -82,6 +81,7 @@ namespace Manage.Web.Controllers
         public ActionResult Index()
         {
             var tree = GenericHelpers.GenerateTree<ModuleView, string>(user.Modules, u => u.Id, u => u.ParentId);
+            ViewBag.NavBar = BuilderNavBar(tree);
 
             return View();
         }

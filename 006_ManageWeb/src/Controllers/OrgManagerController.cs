@@ -4,7 +4,7 @@ using Infrastructure;
 using Manage.Mvc.Models;
 using Manage.Service;
 using OpenAuth.App;
-using OpenAuth.Repository.Domain;
+using Manage.Model.Models;
 
 
 

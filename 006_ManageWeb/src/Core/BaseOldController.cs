@@ -6,8 +6,7 @@ using System.Web;
 using System.Web.Mvc;
 using Manage.Core.Common;
 using Manage.Web.Filters;
-using OpenAuth.Repository.Domain;
-using User = OpenAuth.Repository.Domain.User;
+using User = Manage.Model.Models.User;
 
 namespace Manage.Web.Core
 {

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Manage.Web.MvcApplication" Language="C#" %>
