@@ -24,10 +24,10 @@ namespace Manage.Tests
             {
                 Assert.Contains("name=\"Password\"", site.Get("Account/Login"));
                 Assert.Contains("密码错误", site.Post("Account/Login", "Username", "System", "Password", "wrong"));
-                Assert.Null(site.Cookies.GetCookies(new Uri("http://127.0.0.1:8080/"))["Token"]);
+                Assert.Null(site.Cookies.GetCookies(Site.Address)["Token"]);
 
                 Assert.Contains("/home/Index", site.Post("Account/Login", "Username", "System", "Password", Site.SystemPassword));
-                Assert.NotNull(site.Cookies.GetCookies(new Uri("http://127.0.0.1:8080/"))["Token"]);
+                Assert.NotNull(site.Cookies.GetCookies(Site.Address)["Token"]);
                 Assert.Contains(name, site.Get("Home/Index"));
             }
         }

@@ -11,6 +11,7 @@ namespace Manage.Tests
     public class Site : IDisposable
     {
         public const string SystemPassword = "123456";
+        public static readonly Uri Address = new Uri("http://127.0.0.1:" + (Environment.GetEnvironmentVariable("MANAGE_WEB_PORT") ?? "8080") + "/");
         public readonly CookieContainer Cookies = new CookieContainer();
         private readonly HttpClient client;
 
@@ -18,7 +19,7 @@ namespace Manage.Tests
         {
             client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false })
             {
-                BaseAddress = new Uri("http://127.0.0.1:8080/"),
+                BaseAddress = Address,
                 Timeout = TimeSpan.FromMinutes(3)
             };
         }
