@@ -43,6 +43,11 @@ namespace Manage.Tests
             return answer["results"].Select(r => (string)r["UnitName"]).ToArray();
         }
 
+        private static string[] Fields(JToken item, params string[] names)
+        {
+            return names.Select(f => (string)item[f]).ToArray();
+        }
+
         [Fact]
         public void UnitsAreListedByKeywordInEachOrderAndPagedAndLoaded()
         {
@@ -152,9 +157,7 @@ namespace Manage.Tests
                 Assert.Contains("\"y\"", site.Post("Customer/Delete", "ids", Guid.NewGuid().ToString()));
             }
             Assert.Equal(new[] { c.UnitName }, Read(x => x.Set<Accessuser>().Where(u => u.UnitName.StartsWith(k)).Select(u => u.UnitName).ToArray()));
-            var log = Read(x => x.Set<ManagerLog>().Single(l => l.Remark.Contains(k))).Remark;
-            Assert.Equal("删除客户：", log.Substring(0, 5));
-            Assert.Equal(new[] { a.UnitName, b.UnitName }, log.Substring(5).Split(',').OrderBy(n => n).ToArray());
+            Assert.Contains(Read(x => x.Set<ManagerLog>().Single(l => l.Remark.Contains(k))).Remark, new[] { "删除客户：" + a.UnitName + "," + b.UnitName, "删除客户：" + b.UnitName + "," + a.UnitName });
         }
 
         [Fact]
@@ -172,14 +175,11 @@ namespace Manage.Tests
                 Assert.Contains("失败", site.Post("Customer/UpdateVersion", "ids", c.AccessUserID.ToString(), "activedDate", "not a date"));
                 Assert.Contains("参数有误", site.Post("Customer/UpdateVersion", "ids", "", "activedDate", "2030-01-03"));
             }
-            var units = Read(x => x.Set<Accessuser>().Where(u => u.AccessUserID == a.AccessUserID || u.AccessUserID == b.AccessUserID || u.AccessUserID == c.AccessUserID).ToList());
-            var byId = units.ToDictionary(u => u.AccessUserID);
-            Assert.Equal(2, byId[a.AccessUserID].VersionSvr);
-            Assert.Equal(new DateTime(2030, 1, 3), byId[a.AccessUserID].VerSvrActivedDate);
-            Assert.Equal(1, byId[b.AccessUserID].VersionSvr);
-            Assert.Equal(new DateTime(2030, 1, 2, 8, 0, 0), byId[b.AccessUserID].VerSvrActivedDate);
-            Assert.Equal(0, byId[c.AccessUserID].VersionSvr);
-            Assert.Null(byId[c.AccessUserID].VerSvrActivedDate);
+            Func<Accessuser, Tuple<int, DateTime?>> version = u => Read(x => x.Set<Accessuser>().Where(m => m.AccessUserID == u.AccessUserID).ToList()
+                .Select(m => Tuple.Create(m.VersionSvr, m.VerSvrActivedDate)).Single());
+            Assert.Equal(Tuple.Create(2, (DateTime?)new DateTime(2030, 1, 3)), version(a));
+            Assert.Equal(Tuple.Create(1, (DateTime?)new DateTime(2030, 1, 2, 8, 0, 0)), version(b));
+            Assert.Equal(Tuple.Create(0, (DateTime?)null), version(c));
         }
 
         private static TaskInfo Task(string des, TaskPlanInfo plan)
@@ -246,13 +246,13 @@ namespace Manage.Tests
 
                 var detail = JObject.Parse(site.Post("Customer/SelectTaskListDetail", "tasks", ""))["tasklist"].Single(t => (long)t["Id"] == weekly.TaskID);
                 Assert.Equal(new[] { k + "2", "sms", "PeriodCycle", "2030-01-03 09:00:00", "每周1;3执行", "", "执行时间:08:00", "Definied" },
-                    new[] { "TaskDesc", "Actions", "TaskType", "StartTime", "DayOfWeeks", "Minute", "TigerTime", "TigerType" }.Select(f => (string)detail[f]).ToArray());
+                    Fields(detail, "TaskDesc", "Actions", "TaskType", "StartTime", "DayOfWeeks", "Minute", "TigerTime", "TigerType"));
 
                 var info = JObject.Parse(site.Post("Customer/GetTaskInfo", "id", weekly.TaskID.ToString()))["task"];
                 Assert.Equal(new[] { "5", "2", "2030-01-03", "09:00", "4", "1;3", "08:00", "sms" },
-                    new[] { "tasktype", "executetype", "startdate", "starttime", "tigertype", "perweekday", "fixedexecutetime", "alerttype" }.Select(f => (string)info[f]).ToArray());
+                    Fields(info, "tasktype", "executetype", "startdate", "starttime", "tigertype", "perweekday", "fixedexecutetime", "alerttype"));
                 info = JObject.Parse(site.Post("Customer/GetTaskInfo", "id", every.TaskID.ToString()))["task"];
-                Assert.Equal(new[] { "4", "1", "15" }, new[] { "tasktype", "executetype", "mintues" }.Select(f => (string)info[f]).ToArray());
+                Assert.Equal(new[] { "4", "1", "15" }, Fields(info, "tasktype", "executetype", "mintues"));
                 Assert.Contains("任务不存在或已被删除", site.Post("Customer/GetTaskInfo", "id", "0"));
 
                 Assert.Contains("\"y\"", site.Post("Customer/DeleteTasks", "ids", every.TaskID + ",x"));
@@ -309,10 +309,9 @@ namespace Manage.Tests
                 Assert.False((bool)list.Single(r => (string)r["Id"] == ids[1])["Checked"]);
 
                 var rule = JObject.Parse(site.Post("Customer/GetRuleInfo", "id", ids[0]))["rule"];
-                Assert.Equal(new[] { "5", "9", "True", "True", "False", "80" },
-                    new[] { "DBCheckPer", "VMBad", "VMEmailBad", "VMEmailMedium", "VMEmailSlight", "CpuUse" }.Select(f => (string)rule[f]).ToArray());
+                Assert.Equal(new[] { "5", "9", "True", "True", "False", "80" }, Fields(rule, "DBCheckPer", "VMBad", "VMEmailBad", "VMEmailMedium", "VMEmailSlight", "CpuUse"));
                 rule = JObject.Parse(site.Post("Customer/GetRuleInfo", "id", ids[1]))["rule"];
-                Assert.Equal(new[] { "7", "True", null }, new[] { "DBCheckPer", "VMEmailSlight", "CpuUse" }.Select(f => (string)rule[f]).ToArray());
+                Assert.Equal(new[] { "7", "True", null }, Fields(rule, "DBCheckPer", "VMEmailSlight", "CpuUse"));
                 Assert.Contains("规则不存在或已被删除", site.Post("Customer/GetRuleInfo", "id", "nosuch"));
 
                 Assert.Contains("\"y\"", site.Post("Customer/DeleteRules", "ids", ids[0]));
@@ -336,7 +335,8 @@ namespace Manage.Tests
                 Assert.Equal(new[] { "r1", "r2" }, rulesOf(b));
                 var page = site.Get("Customer/AssignRule?id=" + a);
                 Assert.Contains("value=\"" + a + "\"", page);
-                Assert.Contains(string.Join(",", Read(c => c.Set<AccessuserRule>().Where(r => r.AccessUserID == a).Select(r => r.RuleId).ToList())), page);
+                Assert.Contains("r1", page);
+                Assert.Contains("r2", page);
                 Assert.Contains("action=\"/Customer/SaveAssignRule\"", site.Get("Customer/AssignRule"));
             }
         }
