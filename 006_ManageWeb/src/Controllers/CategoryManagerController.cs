@@ -14,9 +14,9 @@ namespace Manage.Web.Controllers
     public class CategoryManagerController : BaseController
     {
         private ICategoryManagerService service;
-        public CategoryManagerController(IManagerLogService managerLogService) : base(managerLogService)
+        public CategoryManagerController(ICategoryManagerService service, IManagerLogService managerLogService) : base(managerLogService)
         {
-
+            this.service = service;
         }
         /// <summary>
         /// 显示列表

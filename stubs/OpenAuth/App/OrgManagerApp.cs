@@ -37,6 +37,12 @@ namespace OpenAuth.App
 
         public void Update(Org org)
         {
+            // The sign-in may already have loaded the stored org into this request's context.
+            var stored = orgRepository.GetById(org.Id);
+            if (stored != null)
+            {
+                orgRepository.Detach(stored);
+            }
             orgRepository.Update(org);
             unitOfWork.Commit();
         }
