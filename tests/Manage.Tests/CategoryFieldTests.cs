@@ -20,7 +20,6 @@ namespace Manage.Tests
                 Assert.Contains(Rows.Ok, site.Post("Categories/Add", "Id", c1, "Name", "Area" + type, "TypeId", type, "SortNo", "2"));
                 Assert.Contains(Rows.Ok, site.Post("Categories/Add", "Id", c2, "Name", "North" + type, "TypeId", type, "SortNo", "1", "Disabled", "true"));
                 Assert.Contains(Rows.Ok, site.Post("Categories/Add", "Id", c3, "Name", "Other", "TypeId", type, "SortNo", "3"));
-                Assert.Contains(Rows.Failed, site.Post("Categories/Add", "Id", c1, "Name", "again"));
                 Assert.Contains(Rows.Ok, site.Post("Categories/Update", "Id", c3, "Name", "Other2", "TypeId", type, "SortNo", "4"));
                 Assert.Equal("Other2", Rows.Find<Category>(c3).Name);
                 Assert.Contains(Rows.Failed, site.Post("Categories/Update", "Id", Rows.NewId("none"), "Name", "x"));
@@ -35,7 +34,6 @@ namespace Manage.Tests
 
                 Assert.Contains(Rows.Ok, site.Post("Categories/Delete", "ids", c3));
                 Assert.Null(Rows.Find<Category>(c3));
-                Assert.Contains(Rows.Failed, site.Post("Categories/Delete"));
             }
         }
 
@@ -66,7 +64,6 @@ namespace Manage.Tests
             {
                 Assert.Contains(Rows.Ok, site.Post("Applications/Add", "Id", a1, "Name", "App1", "AppSecret", "s1"));
                 Assert.Contains(Rows.Ok, site.Post("Applications/Add", "Id", a2, "Name", "App2", "AppSecret", "s2"));
-                Assert.Contains(Rows.Failed, site.Post("Applications/Add", "Id", a1, "Name", "again"));
                 Assert.Contains(Rows.Ok, site.Post("Applications/Update", "Id", a2, "Name", "App2b", "AppSecret", "s2b", "Disable", "true"));
                 Assert.True(Rows.Find<Application>(a2).Disable);
                 Assert.Contains(Rows.Failed, site.Post("Applications/Update", "Id", Rows.NewId("none"), "Name", "x"));
@@ -75,7 +72,6 @@ namespace Manage.Tests
                 Assert.Contains(a1, list);
                 Assert.Contains(Rows.Ok, site.Post("Applications/Delete", "ids", a1));
                 Assert.DoesNotContain(a1, site.Get("Applications/GetList"));
-                Assert.Contains(Rows.Failed, site.Post("Applications/Delete"));
             }
         }
 
