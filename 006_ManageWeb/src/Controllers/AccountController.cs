@@ -146,7 +146,7 @@ namespace Manage.Web.Controllers
        public ActionResult Logout()
         {
             OpenAuth.App.SSO.AuthUtil.Logout();
-           return this.RedirectToAction("Index", "Login");
+           return this.RedirectToAction("Login", "Account");
         }
     }
 }
