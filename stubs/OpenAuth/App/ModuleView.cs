@@ -14,7 +14,7 @@ namespace OpenAuth.App
         public string Code { get; set; }
         public int SortNo { get; set; }
         public string ParentId { get; set; }
-        /// <summary>The menu icon; Module has no such column, so it stays null.</summary>
+        /// <summary>The menu icon.</summary>
         public string IconName { get; set; }
 
         public List<ModuleElement> Elements { get; set; }
@@ -34,7 +34,8 @@ namespace OpenAuth.App
                 Url = module.Url,
                 Code = module.Code,
                 SortNo = module.SortNo,
-                ParentId = module.ParentId
+                ParentId = module.ParentId,
+                IconName = module.IconName
             };
         }
     }
