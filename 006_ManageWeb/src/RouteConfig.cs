@@ -16,7 +16,7 @@ namespace Manage.Web
             routes.MapRoute(
                 name: "default",
                 url: "{controller}/{action}/{id}",
-                defaults: new { controller = "Account", action = "Login", id = UrlParameter.Optional });
+                defaults: new { controller = "Account", action = "Index", id = UrlParameter.Optional });
         }
     }
 }
