@@ -113,7 +113,7 @@ namespace Manage.Web.Controllers
 
             #region 判断cs的方法是否有验证权限操作
 
-            var authentication = action.GetCustomAttribute(typeof(AuthenticateAttribute));
+            var authentication = filterContext.ActionDescriptor.GetCustomAttributes(typeof(AuthenticateAttribute), false).FirstOrDefault();
             if (authentication == null)
             {
                 return;
