@@ -25,7 +25,7 @@ namespace Manage.Tests
             using (var db = Database.Factory())
             {
                 var context = db.Get();
-                context.Set<Module>().Add(new Module { Name = "sys-" + Guid.NewGuid(), CascadeId = ".0.", SortNo = 1 });
+                context.Set<Module>().Add(new Module { Name = "sys-" + Guid.NewGuid(), Url = "/Sys/Index", CascadeId = ".0.", SortNo = 1 });
                 context.SaveChanges();
 
                 var service = Factory(db).Create("System");
@@ -45,9 +45,9 @@ namespace Manage.Tests
                 var user = new User { Account = "u-" + Guid.NewGuid(), Name = "u" };
                 var role = new Role { Name = "r" };
                 var other = new Role { Name = "other" };
-                var own = new Module { Name = "own", CascadeId = ".0.", SortNo = 2 };
-                var viaRole = new Module { Name = "via role", CascadeId = ".0.", SortNo = 1 };
-                var notMine = new Module { Name = "not mine", CascadeId = ".0.", SortNo = 0 };
+                var own = new Module { Name = "own", Url = "/Own/Index", CascadeId = ".0.", SortNo = 2 };
+                var viaRole = new Module { Name = "via role", Url = "/Via/Index", CascadeId = ".0.", SortNo = 1 };
+                var notMine = new Module { Name = "not mine", Url = "/Not/Index", CascadeId = ".0.", SortNo = 0 };
                 var org = new Org { Name = "o", CascadeId = ".0." };
                 context.Set<User>().Add(user);
                 context.Set<Role>().Add(role);
