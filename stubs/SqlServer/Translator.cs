@@ -596,6 +596,18 @@ sealed class Translator
         return false;
     }
 
+    static readonly HashSet<string> Comparisons = new() { "=", "<>", "!=", "<", ">", "<=", ">=", "!<", "!>" };
+
+    /// <summary>A string variable compared with a column or alias that is not a string: SQL Server converts the string
+    /// to the number (int outranks nvarchar), so "OnlineState = @s" with @s = N'1' matches; SQLite would compare text.</summary>
+    bool NumCompared(int i)
+    {
+        if (!StrOperand(i, true)) return false;
+        bool Other(int op, int o) => op >= 0 && op < t.Count && t[op].K == TK.Op && Comparisons.Contains(t[op].S) && o >= 0 && o < t.Count
+            && (t[o].K == TK.Name || t[o].IsIdent) && !(o + 1 < t.Count && t[o + 1].IsOp("(")) && !StrOperand(o, o < i);
+        return Other(i - 1, i - 2) || Other(i + 1, i + 2);
+    }
+
     static readonly HashSet<string> TableIntro = new(StringComparer.OrdinalIgnoreCase) { "into", "table", "join", "from", "update", "references", "insert" };
 
     string Tr(int a, int b)
@@ -617,7 +629,7 @@ sealed class Translator
                 case TK.Str: Sp(); sb.Append(Lit(k.S)); continue;
                 case TK.Num: Sp(); sb.Append(k.S); continue;
                 case TK.Bin: Sp(); sb.Append("X'").Append(k.S.Length % 2 == 1 ? "0" + k.S : k.S).Append('\''); continue;
-                case TK.Var: Sp(); sb.Append(Var(k.S)); continue;
+                case TK.Var: Sp(); sb.Append(NumCompared(i) ? $"standin_num({Var(k.S)})" : Var(k.S)); continue;
             }
             // identifiers and keywords; drop [db.]dbo. prefixes
             if (i + 2 < b && t[i + 1].IsOp(".") && (t[i].S.Equals("dbo", StringComparison.OrdinalIgnoreCase) || (i + 4 < b && t[i + 2].S.Equals("dbo", StringComparison.OrdinalIgnoreCase) && t[i + 3].IsOp("."))))
@@ -1101,6 +1113,8 @@ static class Functions
         c.CreateFunction("sysutcdatetime", () => Now(true));
         c.CreateFunction("newid", () => Guid.NewGuid().ToString());
         c.CreateFunction("standin_cast", (object[] a) => Cast(a));
+        c.CreateFunction("standin_num", (object v) => v is string x && long.TryParse(x.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var l) ? l
+            : v is string y && double.TryParse(y.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : v);
         c.CreateFunction("standin_name", (object[] a) => Null(a, 0) ? null : Translator.TableName(SqlType.ToText(a[0])));
         c.CreateFunction("dateadd", (object[] a) => Null(a, 1) || D(a[2]) is not DateTime d ? null : SqlType.FormatDate(Add((string)a[0], SqlType.ToDouble(a[1]), d)));
         c.CreateFunction("datediff", (object[] a) => D(a[1]) is DateTime x && D(a[2]) is DateTime y ? Diff((string)a[0], x, y) : (long?)null);
