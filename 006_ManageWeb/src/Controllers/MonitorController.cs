@@ -501,11 +501,11 @@ namespace Manage.Web.Controllers
             {
                 _isException = "0";
             }
-            else if (id<6&&id>4)
+            else if (id<=6&&id>=4)
             {
                 _isException = "1";
             }
-            else if (id < 9 && id > 7)
+            else if (id <= 9 && id >= 7)
             {
                 _isException = "2";
             }
