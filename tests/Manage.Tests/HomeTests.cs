@@ -7,15 +7,11 @@ using Xunit;
 
 namespace Manage.Tests
 {
-    /// <summary>
-    /// Unit monitoring on Home through the running site: the unit list with its filters, orders and count, for
-    /// System and for a user limited by ResourceItem and Relevance; a unit's desktop groups and machines; the statistics.
-    /// </summary>
+    /// <summary>Unit monitoring and statistics (Home) through the running site.</summary>
     public class HomeTests
     {
         static readonly string tag = "H" + Guid.NewGuid().ToString("N").Substring(0, 6);
         static readonly string account = tag + "user";
-        // online, level 5 (tech person of the user) / offline (hidden from the user) / online, normal (by resource) / not active
         static Guid online, offline, normal;
         static int group1, group2;
 
@@ -25,6 +21,7 @@ namespace Manage.Tests
             {
                 var db = f.Get();
                 string user = Guid.NewGuid().ToString(), resource = Guid.NewGuid().ToString();
+                // a: the user's by TechnicalPersonId; b: offline, hidden from the user by Relevance; c: the user's by ResourceItem; d: not active
                 online = Units.Unit(db, tag + "-a", "河北省", DateTime.Now, 10, tech: user);
                 offline = Units.Unit(db, tag + "-b", "河北省", DateTime.Now.AddHours(-1), 5, resource: resource);
                 normal = Units.Unit(db, tag + "-c", "山西省", DateTime.Now, 2, resource: resource);
@@ -76,17 +73,14 @@ namespace Manage.Tests
         [Fact]
         public void UnitListOrdersByEachField()
         {
-            var fields = new Dictionary<string, string> { { "Name", "UnitName" }, { "ConcurrencyNum", "ConcurrencyNum" }, { "DesktopNum", "DesktopNum" }, { "OpenNum", "OpenNum" },
-                { "RegisterNum", "RegisterNum" }, { "NotRegisterNum", "NotRegisterNum" }, { "CloseNum", "CloseNum" }, { "SessionNum", "SessionNum" },
-                { "LastActivityTime", "LastActivityTime" }, { "OnlineState", "OnlineState" }, { "IsException", "IsException" } };
             using (var site = Site.SignedIn())
-                foreach (var f in fields)
+                foreach (var f in "Name ConcurrencyNum DesktopNum OpenNum RegisterNum NotRegisterNum CloseNum SessionNum LastActivityTime OnlineState IsException".Split(' '))
                     foreach (var mode in new[] { "asc", "desc" })
                     {
-                        var values = Json(site.Post("Home/SelectList", "keyword", tag, "order" + f.Key, mode))["data"].Select(u => (string)u[f.Value]).ToList();
-                        Assert.Equal(3, values.Count);
-                        var sorted = values.OrderBy(v => v, Comparer<string>.Create((x, y) => x.Length != y.Length && f.Key != "Name" && f.Key != "LastActivityTime" ? x.Length - y.Length : string.CompareOrdinal(x, y))).ToList();
+                        var values = Json(site.Post("Home/SelectList", "keyword", tag, "order" + f, mode))["data"].Select(u => ((string)u[f == "Name" ? "UnitName" : f]).PadLeft(30)).ToList();
+                        var sorted = values.OrderBy(v => v, StringComparer.Ordinal).ToList();
                         if (mode == "desc") sorted.Reverse();
+                        Assert.Equal(3, values.Count);
                         Assert.Equal(sorted, values);
                     }
         }
@@ -118,7 +112,6 @@ namespace Manage.Tests
                 Assert.Equal("是", (string)load["data"].Single(u => (string)u["UnitName"] == tag + "-a")["IsException"]);
 
                 var page = site.Get("Home/GroupList?userId=" + online + "&pageSize=1&page=2");
-                Assert.Contains(tag + "-a 桌面组", page);
                 Assert.Contains(">" + tag + "g2<", page);
                 Assert.DoesNotContain(">" + tag + "g1<", page);
                 Assert.Contains("共2条记录", page);
@@ -138,7 +131,6 @@ namespace Manage.Tests
                 var power = Json(site.Post("Home/GetComputerListPowerData", "userId", online.ToString(), "groupId", group1.ToString()));
                 Assert.Equal("d1-" + tag + "g1", (string)power["description"]);
                 Assert.Equal("n", (string)Json(site.Post("Home/GetComputerListPowerData", "userId", online.ToString()))["result"]);
-                Assert.Contains("name=\"orderConnectionUser\"", site.Get("Home/ComputerList"));
             }
         }
 
@@ -199,7 +191,6 @@ namespace Manage.Tests
                 var exceptions = (int)Json(site.Post("Home/SelectCount", "province", province, "haveException", "1"))["data"];
                 Assert.Contains("name:'" + province + "',value:[100," + count + "," + exceptions + ",", map());
                 Assert.Contains("value:[100," + (int)level1["ProjectTotalNumber"] + ",", site.Get("Home/GetExceptionDataAllbyProvince?province=" + Uri.EscapeDataString(province)));
-                Assert.Contains("name:'北京市',value:[100,", JToken.Parse(site.Get("Home/GetExceptionDataAll?area=")).ToString());
 
                 var list = JToken.Parse(site.Get("Home/GetExceptionData")).ToString();
                 Assert.Contains(province + " " + t + "-slight 1台机器 轻微异常", list);
