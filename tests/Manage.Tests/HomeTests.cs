@@ -13,7 +13,7 @@ namespace Manage.Tests
         static readonly string tag = "H" + Guid.NewGuid().ToString("N").Substring(0, 6);
         static readonly string account = tag + "user";
         static Guid online, offline, normal;
-        static int group1, group2;
+        static int group1;
 
         static HomeTests()
         {
@@ -27,7 +27,7 @@ namespace Manage.Tests
                 normal = Units.Unit(db, tag + "-c", "山西省", DateTime.Now, 2, resource: resource);
                 Units.Unit(db, tag + "-d", "河北省", DateTime.Now, 20, actived: false);
                 group1 = Units.Group(db, online, tag + "g1", 2, 1, 1, 5, new[] { 4, 4, 1 });
-                group2 = Units.Group(db, online, tag + "g2", 1, 0, 0, 0, new[] { 4 });
+                Units.Group(db, online, tag + "g2", 1, 0, 0, 0, new[] { 4 });
                 Units.Group(db, normal, tag + "g3", 1, 0, 0, 1, new[] { 1 });
                 db.Set<XenServerState>().Add(new XenServerState { uuid = Guid.NewGuid(), AccessUserID = online, IP = "10.1.0.1", isAgent = true });
                 db.Set<XenServerState>().Add(new XenServerState { uuid = Guid.NewGuid(), AccessUserID = online, IP = "10.1.0.2" });
