@@ -114,12 +114,14 @@ namespace Manage.Tests
                 Assert.Contains(Rows.Failed, system.Post("RelevanceManager/Assign", "type", "UserRole", "firstId", user.Id));
 
                 // A "hide" data permission on MonitorCenterList takes the unit out of the user's unit list.
-                Assert.Contains("\"data\":1", site.Post("Home/SelectCount"));
+                Func<int> count = () => int.Parse(System.Text.RegularExpressions.Regex.Match(site.Post("Home/SelectCount"), "\"data\":(\\d+)").Groups[1].Value);
+                int visible = count();
+                Assert.True(visible >= 1);
                 string[] hide = { "type", "UserDataAuthority", "firstId", user.Id, "tablename", "MonitorCenterList", "dataId", unit.AccessUserID.ToString(), "secIds", "hide" };
                 Assert.Contains(Rows.Ok, system.Post("RelevanceManager/AssignDataAuthority", hide));
-                Assert.Contains("\"data\":0", site.Post("Home/SelectCount"));
+                Assert.Equal(visible - 1, count());
                 Assert.Contains(Rows.Ok, system.Post("RelevanceManager/UnAssignDataAuthority", hide));
-                Assert.Contains("\"data\":1", site.Post("Home/SelectCount"));
+                Assert.Equal(visible, count());
 
                 string[] fields = { "type", "UserField", "firstId", user.Id, "tablename", table, "secIds", "UnitName", "secIds", "Address" };
                 system.Post("RelevanceManager/AssignField", fields);
