@@ -13,22 +13,11 @@ namespace Manage.Tests
     /// </summary>
     public class ManagerTests
     {
-        private static string NewName(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        private static T Find<T>(Func<T, bool> where) where T : class
-        {
-            using (var db = Database.Factory())
-                return db.Get().Set<T>().AsNoTracking().AsEnumerable().FirstOrDefault(where);
-        }
-
         [Fact]
         public void ManagersAreAddedEditedAndDeletedButAdminStays()
         {
             User user;
-            string a = NewName("a"), b = NewName("b");
+            string a = Rows.NewId("a"), b = Rows.NewId("b");
             using (var site = AccountTests.SignedInUser(out user, "/Manager/Index"))
             {
                 Assert.Contains("name=\"RoleId\"", site.Get("Manager/Add"));
@@ -36,7 +25,7 @@ namespace Manage.Tests
                 Assert.Contains("\"y\"", site.Post("Manager/Add", "RoleId", "1", "Username", b, "Password", "pw2"));
                 Assert.Contains("用户名已存在", site.Post("Manager/Add", "RoleId", "1", "Username", a, "Password", "x"));
                 Assert.Contains("提交信息有误", site.Post("Manager/Add", "RoleId", "1", "Username", "", "Password", "x"));
-                var added = Find<Manager>(m => m.Username == a);
+                var added = Rows.Where<Manager>(m => m.Username == a).FirstOrDefault();
                 Assert.NotEqual("pw1", added.Password);
 
                 var list = site.Get("Manager/Index?keyword=" + a);
@@ -46,37 +35,37 @@ namespace Manage.Tests
                 Assert.Contains("value=\"******\"", site.Get("Manager/Edit?id=" + added.Id));
                 Assert.Equal(HttpStatusCode.NotFound, site.Send(HttpMethod.Get, "Manager/Edit?id=0").StatusCode);
                 Assert.Contains("\"y\"", site.Post("Manager/Edit", "Id", added.Id.ToString(), "RoleId", "1", "Username", a, "Password", "******", "RealName", "A2", "IsLock", "1"));
-                Assert.Contains("用户不存在", site.Post("Manager/Edit", "RoleId", "1", "Username", NewName("x"), "Password", "x"));
-                var edited = Find<Manager>(m => m.Username == a);
+                Assert.Contains("用户不存在", site.Post("Manager/Edit", "RoleId", "1", "Username", Rows.NewId("x"), "Password", "x"));
+                var edited = Rows.Where<Manager>(m => m.Username == a).FirstOrDefault();
                 Assert.Equal(added.Password, edited.Password);
                 Assert.Equal("A2", edited.RealName);
                 Assert.Equal(1, edited.IsLock);
 
-                var admin = Find<Manager>(m => m.Username == "admin");
+                var admin = Rows.Where<Manager>(m => m.Username == "admin").FirstOrDefault();
                 Assert.Contains("value=\"admin\"", site.Get("Manager/Edit?id=" + admin.Id));
                 Assert.Contains("\"y\"", site.Post("Manager/Edit", "RoleId", "1", "Username", "admin", "Password", "******", "RealName", admin.RealName));
-                Assert.Equal(admin.Password, Find<Manager>(m => m.Username == "admin").Password);
+                Assert.Equal(admin.Password, Rows.Where<Manager>(m => m.Username == "admin").FirstOrDefault().Password);
 
-                var ids = string.Join(",", admin.Id, added.Id, Find<Manager>(m => m.Username == b).Id, 0);
+                var ids = string.Join(",", admin.Id, added.Id, Rows.Where<Manager>(m => m.Username == b).FirstOrDefault().Id, 0);
                 Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Get, "Manager/Delete?ids=" + ids).StatusCode);
             }
-            Assert.Null(Find<Manager>(m => m.Username == a || m.Username == b));
-            Assert.NotNull(Find<Manager>(m => m.Username == "admin"));
+            Assert.Null(Rows.Where<Manager>(m => m.Username == a || m.Username == b).FirstOrDefault());
+            Assert.NotNull(Rows.Where<Manager>(m => m.Username == "admin").FirstOrDefault());
         }
 
         [Fact]
         public void RolesCarryTheirRightsPerMenuEntry()
         {
             User user;
-            string r1 = NewName("r"), r2 = NewName("s");
+            string r1 = Rows.NewId("r"), r2 = Rows.NewId("s");
             using (var site = AccountTests.SignedInUser(out user, "/Role/Index"))
             {
                 Assert.Contains("name=\"sys_log\" value=\"Delete\"", site.Get("Role/Add"));
                 Assert.Contains("\"y\"", site.Post("Role/Add", "RoleName", r1, "RoleType", "2", "home", "Show", "sys_log", "Show", "sys_log", "Delete"));
                 Assert.Contains("\"y\"", site.Post("Role/Add", "RoleName", r2, "RoleType", "1", "home", "Show"));
                 Assert.Contains("提交信息有误", site.Post("Role/Add", "RoleName", "", "RoleType", "2"));
-                var role1 = Find<ManagerRole>(r => r.RoleName == r1);
-                var role2 = Find<ManagerRole>(r => r.RoleName == r2);
+                var role1 = Rows.Where<ManagerRole>(r => r.RoleName == r1).FirstOrDefault();
+                var role2 = Rows.Where<ManagerRole>(r => r.RoleName == r2).FirstOrDefault();
                 Func<int, string> rights = id =>
                 {
                     using (var db = Database.Factory())
@@ -93,13 +82,13 @@ namespace Manage.Tests
                 Assert.Equal(HttpStatusCode.NotFound, site.Send(HttpMethod.Get, "Role/Edit?id=0").StatusCode);
                 Assert.Contains("\"y\"", site.Post("Role/Edit", "Id", role1.Id.ToString(), "RoleName", r1 + "b", "RoleType", "2", "sys_manager", "Edit"));
                 Assert.Contains("提交信息有误", site.Post("Role/Edit", "Id", role1.Id.ToString(), "RoleName", r1));
-                Assert.Equal(r1 + "b", Find<ManagerRole>(r => r.Id == role1.Id).RoleName);
+                Assert.Equal(r1 + "b", Rows.Where<ManagerRole>(r => r.Id == role1.Id).FirstOrDefault().RoleName);
                 Assert.Equal("sys_manager:Edit", rights(role1.Id));
 
                 Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Get, "Role/Delete?ids=" + role1.Id + "," + role2.Id + ",1").StatusCode);
-                Assert.Null(Find<ManagerRole>(r => r.Id == role1.Id || r.Id == role2.Id));
+                Assert.Null(Rows.Where<ManagerRole>(r => r.Id == role1.Id || r.Id == role2.Id).FirstOrDefault());
                 Assert.Equal("", rights(role1.Id));
-                Assert.NotNull(Find<ManagerRole>(r => r.Id == 1));
+                Assert.NotNull(Rows.Where<ManagerRole>(r => r.Id == 1).FirstOrDefault());
             }
         }
 
@@ -107,14 +96,14 @@ namespace Manage.Tests
         public void NavigationEntriesFormATree()
         {
             User user;
-            string n1 = NewName("n"), n2 = NewName("m");
-            var sys = Find<Navigation>(n => n.Name == "sys");
+            string n1 = Rows.NewId("n"), n2 = Rows.NewId("m");
+            var sys = Rows.Where<Navigation>(n => n.Name == "sys").FirstOrDefault();
             using (var site = AccountTests.SignedInUser(out user, "/Navigation/Index"))
             {
                 Assert.Contains("├&nbsp;</span><span class=\"glyphicon glyphicon-folder-close\"> </span> 用户管理", site.Get("Navigation/Index"));
                 Assert.Contains("selected=\"selected\" value=\"" + sys.Id + "\"", site.Get("Navigation/Add?id=" + sys.Id));
                 Assert.Contains("\"y\"", site.Post("Navigation/Add", "ParentId", sys.Id.ToString(), "Name", n1, "Title", "T1", "SortId", "1", "ActionType", "Show", "ActionType", "View"));
-                var nav1 = Find<Navigation>(n => n.Name == n1);
+                var nav1 = Rows.Where<Navigation>(n => n.Name == n1).FirstOrDefault();
                 Assert.Equal("Show,View", nav1.ActionType);
                 Assert.Contains("\"y\"", site.Post("Navigation/Add", "ParentId", nav1.Id.ToString(), "Name", n2, "Title", "T2"));
                 Assert.Contains("信息填写有误", site.Post("Navigation/Add", "Name", n2, "Title", ""));
@@ -124,13 +113,13 @@ namespace Manage.Tests
                 Assert.Equal(HttpStatusCode.NotFound, site.Send(HttpMethod.Get, "Navigation/Edit?id=0").StatusCode);
                 Assert.Contains("\"y\"", site.Post("Navigation/Edit", "Id", nav1.Id.ToString(), "ParentId", "0", "Name", n1, "Title", "T1b", "ActionType", "Edit"));
                 Assert.Contains("信息填写有误", site.Post("Navigation/Edit", "Id", nav1.Id.ToString(), "Name", "", "Title", "T"));
-                var edited = Find<Navigation>(n => n.Id == nav1.Id);
+                var edited = Rows.Where<Navigation>(n => n.Id == nav1.Id).FirstOrDefault();
                 Assert.Equal("T1b|0|Edit", edited.Title + "|" + edited.ParentId + "|" + edited.ActionType);
 
-                var nav2 = Find<Navigation>(n => n.Name == n2);
+                var nav2 = Rows.Where<Navigation>(n => n.Name == n2).FirstOrDefault();
                 Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Get, "Navigation/Delete?ids=" + nav1.Id + "," + nav2.Id).StatusCode);
             }
-            Assert.Null(Find<Navigation>(n => n.Name == n1 || n.Name == n2));
+            Assert.Null(Rows.Where<Navigation>(n => n.Name == n1 || n.Name == n2).FirstOrDefault());
         }
     }
 }
