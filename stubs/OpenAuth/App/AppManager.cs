@@ -26,7 +26,7 @@ namespace OpenAuth.App
 
         public void Add(Application obj)
         {
-            repository.Add(obj);
+            repository.Add(obj.WithId());
             unitOfWork.Commit();
         }
 

@@ -53,7 +53,7 @@ namespace OpenAuth.App
 
         public void Add(Category obj)
         {
-            categoryRepository.Add(obj);
+            categoryRepository.Add(obj.WithId());
             unitOfWork.Commit();
         }
 

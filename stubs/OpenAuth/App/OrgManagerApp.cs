@@ -31,7 +31,7 @@ namespace OpenAuth.App
 
         public void Add(Org org)
         {
-            orgRepository.Add(org);
+            orgRepository.Add(org.WithId());
             unitOfWork.Commit();
         }
 

@@ -27,7 +27,7 @@ namespace OpenAuth.App
 
         public void Add(ResourceItem obj)
         {
-            repository.Add(obj);
+            repository.Add(obj.WithId());
             unitOfWork.Commit();
         }
 
