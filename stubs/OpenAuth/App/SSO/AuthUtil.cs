@@ -1,8 +1,9 @@
 // Stand-in for the permission library's OpenAuth.App.SSO.AuthUtil (no registry serves the library;
-// the original asks a sign-in server). A plain local sign-in service: the account "System" is
-// checked against the appSetting SystemPassword, any other account against the User table; a
-// signed-in account is kept under a new token (in memory, sent back as the cookie "Token" by the
-// caller), and the current user's modules, roles and orgs come from IAuthoriseFactory.
+// the original asks a sign-in server). A plain local sign-in service: the account "System" (in any
+// letter case, as AccountController.Login takes it) is checked against the appSetting
+// SystemPassword, any other account against the User table; a signed-in account is kept under a
+// new token (in memory, sent back as the cookie "Token" by the caller), and the current user's
+// modules, roles and orgs come from IAuthoriseFactory.
 using System;
 using System.Collections.Concurrent;
 using System.Configuration;
@@ -48,12 +49,13 @@ namespace OpenAuth.App.SSO
             var result = new LoginResult();
             try
             {
-                if (username == "System")
+                if (username.ToLower() == "system")
                 {
                     if (pwd != ConfigurationManager.AppSettings["SystemPassword"])
                     {
                         throw new Exception("密码错误");
                     }
+                    username = "System";
                 }
                 else
                 {
