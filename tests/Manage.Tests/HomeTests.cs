@@ -189,8 +189,9 @@ namespace Manage.Tests
 
                 var count = (int)Json(site.Post("Home/SelectCount", "province", province))["data"];
                 var exceptions = (int)Json(site.Post("Home/SelectCount", "province", province, "haveException", "1"))["data"];
-                Assert.Contains("name:'" + province + "',value:[100," + count + "," + exceptions + ",", map());
-                Assert.Contains("value:[100," + (int)level1["ProjectTotalNumber"] + ",", site.Get("Home/GetExceptionDataAllbyProvince?province=" + Uri.EscapeDataString(province)));
+                var figures = "name:'" + province + "',value:[100," + count + "," + exceptions + ",";
+                Assert.Contains(figures, map());
+                Assert.Contains(figures, site.Get("Home/GetExceptionDataAllbyProvince?province=" + Uri.EscapeDataString(province)));
 
                 var list = JToken.Parse(site.Get("Home/GetExceptionData")).ToString();
                 Assert.Contains(province + " " + t + "-slight 1台机器 轻微异常", list);

@@ -365,7 +365,7 @@ namespace Manage.Web.Controllers
         public string GetExceptionDataAllbyProvince(string province)
         {
             StringBuilder stb = new StringBuilder();
-            var exceptionAll = accessuserService.StatisticsList(province);
+            var exceptionAll = accessuserService.StatisticsList(province).Where(u => u.Province == province);
             stb.Append("{");
             stb.Append("name:'" + province + "',");
             stb.Append("value:[" + 100 + "," + exceptionAll.Count() + "," + exceptionAll.Where(u => u.IsException == 1).Count() + "," + exceptionAll.Where(u => u.IsException == 1 && u.ExceptionLevel == 1).Count() + "]},");
