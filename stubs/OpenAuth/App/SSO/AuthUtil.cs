@@ -49,7 +49,7 @@ namespace OpenAuth.App.SSO
             var result = new LoginResult();
             try
             {
-                if (username.ToLower() == "system")
+                if (string.Equals(username, "System", StringComparison.OrdinalIgnoreCase))
                 {
                     if (pwd != ConfigurationManager.AppSettings["SystemPassword"])
                     {
