@@ -65,8 +65,9 @@ namespace TaskCenter
 			{
 				Log4NetHelper.Info(this, String.Format("{0} 下次执行时间{1} 时间间隔{2}", TaskInfo.Actions, tempStartTime, interval));
 				// One-shot timer: AutoReset is off, so each Elapsed re-arms the timer through
-				// processNextTime.
-				this.timer.Interval = interval;
+				// processNextTime. A trigger further ahead than the timer can wait (about 24.8 days)
+				// wakes it early, and the wake only re-arms it.
+				this.timer.Interval = Math.Min(interval, int.MaxValue);
 				this.timer.AutoReset = false;
 				this.timer.Enabled = true;
 				// 同步
@@ -84,10 +85,11 @@ namespace TaskCenter
 		private void Timer_Elapsed(object sender, ElapsedEventArgs e)
 		{
 			// Disabled first so the next interval is computed from the current time before Run
-			// executes.
+			// executes; Run only when the trigger time has come.
 			this.timer.Enabled = false;
+			bool due = DateTime.Now >= CurTigerTime;
 			this.processNextTime();
-			this.Run();
+			if (due) this.Run();
 		}
 
 		/// <summary>
@@ -100,8 +102,8 @@ namespace TaskCenter
 		/// </summary>
 		public void Start()
 		{
-			// Each call adds another handler, so calling Start twice fires Timer_Elapsed twice per
-			// tick.
+			// The handler is taken off first, so a restart keeps one handler and one Run per tick.
+			this.timer.Elapsed -= new ElapsedEventHandler(Timer_Elapsed);
 			this.timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
 			// 同步程序的启动时间
 			CurTigerTime = this.TaskInfo.StartTime;
@@ -149,12 +151,14 @@ namespace TaskCenter
 					} while ((TimeNext - curDate).TotalMilliseconds <= 0); // 过期时间类
 					break;
 				case TaskTYPE.PerWeek:
+					// No listed weekday: no next time.
+					if (TaskInfo.DayOfWeeks == null || TaskInfo.DayOfWeeks.Count == 0) break;
 					do
 					{
-						TimeNext = calTigerTime(curDateTime);
+						// A day that is not listed gives no trigger time.
+						TimeNext = TaskInfo.DayOfWeeks.Contains(curDateTime.DayOfWeek) ? calTigerTime(curDateTime) : DateTime.MinValue;
 						curDateTime = curDateTime.Date.AddDays(1);
-						// Skips to the next listed weekday; with an empty DayOfWeeks this loop
-						// never ends.
+						// Skips to the next listed weekday.
 						while (!TaskInfo.DayOfWeeks.Contains(curDateTime.DayOfWeek))
 						{
 							curDateTime = curDateTime.Date.AddDays(1);
@@ -163,14 +167,15 @@ namespace TaskCenter
 					break;
 				case TaskTYPE.PerMonth:
 					// 每月执行
+					if (TaskInfo.DaysOfMonth == null || TaskInfo.DaysOfMonth.Count == 0) break;
 					do
 					{
-						TimeNext = calTigerTime(curDateTime);
+						// A day that is not listed gives no trigger time.
+						TimeNext = TaskInfo.DaysOfMonth.Contains(curDateTime.Day) ? calTigerTime(curDateTime) : DateTime.MinValue;
 
 						curDateTime = curDateTime.Date.AddDays(1);
-						// Searches for a listed day of the month only while the current day gave
-						// no trigger time.
-						while (TimeNext == DateTime.MinValue && !TaskInfo.DaysOfMonth.Contains(curDateTime.Day))
+						// Skips to the next listed day of the month.
+						while (!TaskInfo.DaysOfMonth.Contains(curDateTime.Day))
 						{
 							curDateTime = curDateTime.Date.AddDays(1);
 						}

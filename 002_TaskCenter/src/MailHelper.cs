@@ -64,7 +64,8 @@ namespace TaskCenter
 			catch (System.Exception ex)
 			{
 				// Wraps any attachment failure, such as a missing file, with the inner exception's
-				// text in the message.
+				// text in the message; the attachments already opened are closed first.
+				msg.Dispose();
 				throw new System.Exception("添加附件时有错误:" + ex);
 			}
 
@@ -93,6 +94,12 @@ namespace TaskCenter
 			catch (SmtpException ex)
 			{
 				return "0:Send失败";
+			}
+			finally
+			{
+				// Closes the attachment files and the connection on every path.
+				msg.Dispose();
+				client.Dispose();
 			}
 		}
 	}
