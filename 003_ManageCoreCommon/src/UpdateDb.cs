@@ -29,6 +29,9 @@ namespace Manage.Core.Common
             try
             {
                 conn.Open();
+                // Every step below runs in one transaction, so a failing step also takes back the
+                // version stored here and the next run does all the steps again.
+                cmd.Transaction = conn.BeginTransaction();
                 // object_id returns null for a missing object, so the result is 1 when SiteInfo
                 // exists and 0 when it does not. This single check decides between the
                 // version-compare path and creating the table.
@@ -438,8 +441,7 @@ namespace Manage.Core.Common
                 // Accessuser tables created before that column was added to the script.
                 AddFeild(cmd, "Accessuser", "VersionDes", "nvarchar(1000)");
                 // TaskInfo and MonitorRule are not created in this method, so they must already
-                // exist. Otherwise the ALTER throws, and the role, account and navigation steps
-                // that follow are skipped.
+                // exist. Otherwise the ALTER throws, and the whole upgrade is rolled back.
                 AddFeild(cmd, "TaskInfo", "TaskDes", "nvarchar(500)");
 
                 AddFeild(cmd, "MonitorRule", "CpuUse", "int");
@@ -481,13 +483,15 @@ namespace Manage.Core.Common
                 // list below.
                 cmd.CommandText = GetNavSql();
                 cmd.ExecuteNonQuery();
+                cmd.Transaction.Commit();
             }
             catch (Exception ex)
             {
-                // Any failure in the steps above is logged here and not rethrown, so the caller
-                // gets no sign of it. Statements that already ran stay applied, because there is
-                // no transaction around them.
+                // Any failure in the steps above is logged, the steps that already ran are rolled
+                // back with the version, and the caller gets the exception.
                 LogHelper.WriteByDaily(ex, MsgType.Error);
+                cmd.Transaction?.Rollback();
+                throw;
             }
             finally
             {

@@ -44,6 +44,31 @@ namespace Manage.Tests
         }
 
         [Fact]
+        public void AFailedUpgradeKeepsTheOldVersionAndTheNextRunDoesEveryStep()
+        {
+            using (var factory = Database.Factory()) factory.Get();
+            Scalar("update SiteInfo set Version = 1.2");
+            Scalar("DROP TABLE MonitorRule");
+            try
+            {
+                Assert.ThrowsAny<SqlException>(() => UpdateDb.Update(HelperSQL.ConnectionString));
+                Assert.Equal(1.2m, (decimal)Scalar("select top 1 Version from SiteInfo"));
+            }
+            finally
+            {
+                // The table as the model creates it, without the columns UpdateDb adds.
+                Scalar("CREATE TABLE [dbo].[MonitorRule]([Id] [varchar](50) NOT NULL,[Name] [nvarchar](100) NULL,[DBCheckPer] [int] NOT NULL,[DBCheckDelay] [int] NOT NULL," +
+                    "[DM0Used] [int] NOT NULL,[VMRigisterChaYi] [int] NOT NULL,[VMBad] [int] NOT NULL,[VMMedium] [int] NOT NULL,[VMSlight] [int] NOT NULL," +
+                    "[VMEmailBad] [bit] NOT NULL,[VMEmailMedium] [bit] NOT NULL,[VMEmailSlight] [bit] NOT NULL,CONSTRAINT [PK_dbo.MonitorRule] PRIMARY KEY ([Id]))");
+            }
+
+            UpdateDb.Update(HelperSQL.ConnectionString);
+
+            Assert.Equal(UpdateDb.Version, (decimal)Scalar("select top 1 Version from SiteInfo"));
+            Assert.Equal(1, (int)Scalar("select count(*) from syscolumns where id=object_id('MonitorRule') and name='DesktopTime'"));
+        }
+
+        [Fact]
         public void DeletingUnitsWithAMalformedIdDeletesNothing()
         {
             var unit = Guid.NewGuid();
