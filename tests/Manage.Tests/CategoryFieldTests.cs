@@ -53,6 +53,7 @@ namespace Manage.Tests
                 Assert.StartsWith("{\"y\":[{\"text\":\"" + name + "North\"", below);
                 Assert.Contains("\"typeName\":\"" + name + "\"", below);
                 Assert.DoesNotContain("Other", below);
+                Assert.Equal("{\"y\":[]}", site.Post("CategoryManager/loadById", "Id", Rows.NewId("none")));
             }
         }
 

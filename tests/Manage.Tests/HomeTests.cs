@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Manage.Data.Repository;
 using Manage.Model.Models;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -12,7 +13,8 @@ namespace Manage.Tests
     {
         static readonly string tag = "H" + Guid.NewGuid().ToString("N").Substring(0, 6);
         static readonly string account = tag + "user";
-        static Guid online, offline, normal;
+        static readonly string user = Guid.NewGuid().ToString();
+        static Guid online, offline, normal, level3;
         static int group1;
 
         static HomeTests()
@@ -20,12 +22,15 @@ namespace Manage.Tests
             using (var f = Database.Factory())
             {
                 var db = f.Get();
-                string user = Guid.NewGuid().ToString(), resource = Guid.NewGuid().ToString();
-                // a: the user's by TechnicalPersonId; b: offline, hidden from the user by Relevance; c: the user's by ResourceItem; d: not active
+                string resource = Guid.NewGuid().ToString();
+                // a: the user's by TechnicalPersonId; b: offline, hidden from the user by Relevance; c: the user's by ResourceItem; d, e (by ResourceItem), f: not active
                 online = Units.Unit(db, tag + "-a", "河北省", DateTime.Now, 10, tech: user);
                 offline = Units.Unit(db, tag + "-b", "河北省", DateTime.Now.AddHours(-1), 5, resource: resource);
                 normal = Units.Unit(db, tag + "-c", "山西省", DateTime.Now, 2, resource: resource);
                 Units.Unit(db, tag + "-d", "河北省", DateTime.Now, 20, actived: false);
+                Units.Unit(db, tag + "-e", "山西省", DateTime.Now, 20, resource: resource, actived: false);
+                level3 = Units.Unit(db, tag + "-f", "香港", DateTime.Now, 1, actived: false);
+                Units.Group(db, level3, tag + "g4", 1, 0, 0, 3, new[] { 4 });
                 group1 = Units.Group(db, online, tag + "g1", 2, 1, 1, 5, new[] { 4, 4, 1 });
                 Units.Group(db, online, tag + "g2", 1, 0, 0, 0, new[] { 4 });
                 Units.Group(db, normal, tag + "g3", 1, 0, 0, 1, new[] { 1 });
@@ -98,6 +103,12 @@ namespace Manage.Tests
                     Assert.Equal(names.Length, (int)Json(site.Post("Home/SelectCount", form))["data"]);
                 }
                 Assert.Equal("n", (string)Json(site.Post("Home/SelectList", "keyword", tag, "shcoolstatus", "2"))["result"]);
+                Assert.Equal(new[] { tag + "-c" }, JArray.Parse(site.Post("Home/GetAllDataByProvince", "province", "山西省")).Select(u => (string)u["name"]).Where(n => n.StartsWith(tag)));
+            }
+            using (var f = Database.Factory())
+            {
+                var rows = new AccessuserRepository(f, f.Get()).StatisticsListForRowControl(1, 10, tag + "-c", account, user, new string[0], new string[0], "", "");
+                Assert.Equal(new[] { tag + "-c" }, rows.Select(u => u.UnitName));
             }
         }
 
@@ -154,6 +165,7 @@ namespace Manage.Tests
                         Assert.Equal(new[] { "轻微异常", "正常" }, groups.Select(g => (string)g["IsException"]));
                         Assert.Equal("3", (string)groups[0]["DesktopNum"]);
                         Assert.Equal("正常", (string)post("GetdesktopGroupList", normal.ToString())[0]["IsException"]);
+                        Assert.Equal("正常", (string)post("GetdesktopGroupList", level3.ToString())[0]["IsException"]);
                     }
             }
         }

@@ -19,7 +19,7 @@ namespace Manage.Tests
                     Assert.Contains("</h2>", site.Get("Monitor/" + page));
                 Assert.Equal("{\"tableScrollTime\":30,\"sessionScrollTime\":1,\"allRefreshTime\":3000,\"listScrollTime\":3000}", site.Post("Monitor/GetTimeSet"));
                 var levels = Enumerable.Range(0, 12).Select(i => site.Post("Monitor/GetIsException", "id", i.ToString()));
-                Assert.Equal("000411122233", string.Concat(levels));
+                Assert.Equal("000011122233", string.Concat(levels));
             }
         }
 

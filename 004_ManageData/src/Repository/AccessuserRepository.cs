@@ -173,7 +173,7 @@ namespace Manage.Data.Repository
             strSql.Append("(select ISNULL(SUM(CountsOfSession),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) SessionNum ,b.* ");
             // The user and account parameters are never null, because callers map null to "". The
             // LIKE test is a substring match on the account within the Users column.
-            strSql.Append("from Accessuser u left join dbo.ResourceItem b on u.ResourceId=b.ResourceId  where u.Actived = 1  and u.TechnicalPersonId=@UserId or( b.Authoritys like '%visible%' and (b.Users like '%' + @Account + '%'   or b.Roles in (" + roleIn + ") or b.Orgs in (" + orgIn + "))) ");
+            strSql.Append("from Accessuser u left join dbo.ResourceItem b on u.ResourceId=b.ResourceId  where u.Actived = 1  and (u.TechnicalPersonId=@UserId or( b.Authoritys like '%visible%' and (b.Users like '%' + @Account + '%'   or b.Roles in (" + roleIn + ") or b.Orgs in (" + orgIn + ")))) ");
             strSql.Append(") uu where uu.AccessUserID not in(select distinct DataId from dbo.Relevance where Description='MonitorCenterList' and([Key] = 'UserDataAuthority' or[Key] = 'OrgDataAuthority' or[Key] = 'RoleDataAuthority') and (FirstId = @UserId or FirstId in (" + roleIn + ") or FirstId in (" + orgIn + ")) and SecondId = 'hide')) T) TT ");
             // The fixed row range only keeps the ROW_NUMBER wrapper legal; the count covers every
             // visible row up to that bound.
@@ -335,7 +335,7 @@ namespace Manage.Data.Repository
             strSql.Append(" where AccessUserID = u.AccessUserID) and PowerState =4 and AccessUserID = u.AccessUserID) OpenNum,");
             strSql.Append("(select ISNULL(SUM(CountsOfPowerFault),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) CloseNum,");
             strSql.Append("(select ISNULL(SUM(CountsOfSession),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) SessionNum ,b.* ");
-            strSql.Append("from Accessuser u left join dbo.ResourceItem b on u.ResourceId=b.ResourceId  where u.Actived = 1  and u.TechnicalPersonId=@UserId or( b.Authoritys like '%visible%' and (b.Users like '%' + @Account + '%'   or b.Roles in (" + roleIn + ") or b.Orgs in (" + orgIn + "))) ");
+            strSql.Append("from Accessuser u left join dbo.ResourceItem b on u.ResourceId=b.ResourceId  where u.Actived = 1  and (u.TechnicalPersonId=@UserId or( b.Authoritys like '%visible%' and (b.Users like '%' + @Account + '%'   or b.Roles in (" + roleIn + ") or b.Orgs in (" + orgIn + ")))) ");
             // The filter text is appended right after the visibility condition, inside the
             // innermost query, and before ") uu" closes it.
             SqlParameter[] parameters = SearchParms(keyword, province, strSql).Concat(rowParameters).ToArray();
@@ -381,7 +381,7 @@ namespace Manage.Data.Repository
             strSql.Append(" where AccessUserID = u.AccessUserID) and PowerState =4 and AccessUserID = u.AccessUserID) OpenNum,");
             strSql.Append("(select ISNULL(SUM(CountsOfPowerFault),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) CloseNum,");
             strSql.Append("(select ISNULL(SUM(CountsOfSession),0) from DetectionStateInfo where AccessUserID = u.AccessUserID) SessionNum ,b.* ");
-            strSql.Append("from Accessuser u left join dbo.ResourceItem b on u.ResourceId=b.ResourceId  where u.Actived = 1  and u.TechnicalPersonId=@UserId or( b.Authoritys like '%visible%' and (b.Users like '%' + @Account + '%'   or b.Roles in (" + roleIn + ") or b.Orgs in (" + orgIn + "))) ");
+            strSql.Append("from Accessuser u left join dbo.ResourceItem b on u.ResourceId=b.ResourceId  where u.Actived = 1  and (u.TechnicalPersonId=@UserId or( b.Authoritys like '%visible%' and (b.Users like '%' + @Account + '%'   or b.Roles in (" + roleIn + ") or b.Orgs in (" + orgIn + ")))) ");
             strSql.Append(") uu where uu.AccessUserID not in(select distinct DataId from dbo.Relevance where Description='MonitorCenterList' and([Key] = 'UserDataAuthority' or[Key] = 'OrgDataAuthority' or[Key] = 'RoleDataAuthority') and (FirstId = @UserId or FirstId in (" + roleIn + ") or FirstId in (" + orgIn + ")) and SecondId = 'hide')) T where 1=1");
             // SearchParms parameters come first and the row-control parameters are concatenated
             // after them. The names do not overlap, so order does not matter for binding.

@@ -41,11 +41,12 @@ namespace Manage.Data.Repository
 
         /// <summary>
         /// Returns the Ids of all categories whose Name contains this category's Name, this
-        /// category included.
+        /// category included; none when no category has this Id.
         /// </summary>
         public IEnumerable<string> GetSubIds(string categoryId)
         {
             var model = base.Get(u => u.Id == categoryId);
+            if (model == null) return Enumerable.Empty<string>();
             return base.GetMany(u => u.Name.Contains(model.Name)).Select(u => u.Id);
         }
 

@@ -154,9 +154,9 @@ namespace Manage.Data.Repository
             strSql.Append(")AS Row,* from (select DesktopGroupUid Uid,CountsOfInMaintenMode,InMaintenMode InMaintenanceMode,DesktopName Name,Description1 Description,");
             strSql.Append("CountsOfTotal DesktopNum,CountsOfregist RegisterNum,CountsOfUnregist NotRegisterNum,CountsOfPowerFault CloseNum,CountsOfSession SessionNum,");
             strSql.Append("(select COUNT(*) from Machines where AccessUserID = d.AccessUserID and DesktopGroupUid = d.DesktopGroupUid and PowerState =4) OpenNum,");
-            // abnormalLevel bands: below 3 gives 0, 4 to 6 gives 1, 7 to 9 gives 2, above 9 gives
+            // abnormalLevel bands: below 4 gives 0, 4 to 6 gives 1, 7 to 9 gives 2, above 9 gives
             // 3. Any value outside these bands, null included, gives 4.
-            strSql.Append("case when abnormalLevel<3 then 0  when  abnormalLevel between 4 and 6  then 1  when  abnormalLevel between 7 and 9 then 2   when  abnormalLevel  >9 then 3  else 4 end IsException,");
+            strSql.Append("case when abnormalLevel<4 then 0  when  abnormalLevel between 4 and 6  then 1  when  abnormalLevel between 7 and 9 then 2   when  abnormalLevel  >9 then 3  else 4 end IsException,");
             strSql.Append("(select CONVERT(varchar(110),LastActivityTime,20) from Accessuser where AccessUserID = d.AccessUserID) LastActivityTime ");
             strSql.Append("from DetectionStateInfo d ");
             strSql.Append("where 1=1 ");

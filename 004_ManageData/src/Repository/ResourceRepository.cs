@@ -22,10 +22,10 @@ namespace Manage.Data.Repository
 
         public IEnumerable<Resource> LoadInOrgs(params string[] orgId)
         {
-            // The ids never filter by value. A single empty string returns every resource, and any
-            // other input returns only those with a CascadeId.
+            // The ids are category ids matched against TypeId. A single empty string returns every
+            // resource.
             bool isZero = orgId.Length == 1 && orgId[0] == string.Empty;
-            return base.GetMany(u => isZero || u.CascadeId != null);
+            return base.GetMany(u => isZero || orgId.Contains(u.TypeId));
         }
 
         public IEnumerable<Resource> LoadInOrgs(int pageindex, int pagesize, params string[] orgIds)

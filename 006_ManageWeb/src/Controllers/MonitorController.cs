@@ -497,7 +497,7 @@ namespace Manage.Web.Controllers
         public string GetIsException(int id)
         {
             string _isException="";
-            if (id < 3)
+            if (id < 4)
             {
                 _isException = "0";
             }
