@@ -52,7 +52,8 @@ namespace Manage.Service
                 var allResources =bl.GetResources();   //已经获得的资源
                 if (categoryId != string.Empty)
                 {
-                    categoryRepository.GetSubIds(categoryId);
+                    var subIds = categoryRepository.GetSubIds(categoryId);
+                    allResources = allResources.Where(u => subIds.Contains(u.TypeId)).ToList();
                 }
                 if (allResources.Any())
                 {
@@ -85,7 +86,8 @@ namespace Manage.Service
                 var allResources =bl.GetResources();   //已经获得的资源
                 if (categoryId != string.Empty)
                 {
-                    categoryRepository.GetSubIds(categoryId.ToString());
+                    var subIds = categoryRepository.GetSubIds(categoryId.ToString());
+                    allResources = allResources.Where(u => subIds.Contains(u.TypeId)).ToList();
                 }
                 if (allResources.Any())
                 {

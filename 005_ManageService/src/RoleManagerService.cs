@@ -70,6 +70,7 @@ namespace Manage.Service
         public void Delete(string id)
         {
             roleRepository.Delete(id);
+            unitOfWork.Commit();
         }
 
         /// <summary>
@@ -88,7 +89,7 @@ namespace Manage.Service
                 string[] orgids = orgRepository.GetSubOrgs(orgId).Select(u => u.Id).ToArray();
 
                 results = roleRepository.LoadInOrgs(pageIndex, pageSize, orgids);
-                cnt = roleRepository.GetRoleCntInOrgs(new string[] { orgId });
+                cnt = roleRepository.GetRoleCntInOrgs(orgids);
             }
 
             if (results.Any())

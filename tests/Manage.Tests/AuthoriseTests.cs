@@ -13,7 +13,7 @@ namespace Manage.Tests
     /// </summary>
     public class AuthoriseTests
     {
-        private static AuthoriseFactory Factory(IDatabaseFactory db)
+        internal static AuthoriseFactory Factory(IDatabaseFactory db)
         {
             return new AuthoriseFactory(new UserRepository(db), new RelevanceRepository(db), new OrgRepository(db),
                 new ResourceRepository(db), new ModuleElementRepository(db), new ModuleRepository(db), new RoleRepository(db));
