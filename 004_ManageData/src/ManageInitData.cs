@@ -37,6 +37,7 @@ namespace Manage.Data
             AddModule(context, auth, 5, "分类管理", "/CategoryManager/Index");
             AddModule(context, auth, 6, "数据权限", "/DataAuthority/Index");
             AddModule(context, auth, 7, "字段权限", "/Field/Index");
+            AddModule(context, auth, 8, "应用管理", "/Applications/GetList");
             context.SaveChanges();
         }
 

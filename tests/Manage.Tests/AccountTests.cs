@@ -119,7 +119,7 @@ namespace Manage.Tests
                 Assert.DoesNotContain("<td>" + name, site.Get("ManagerLog/Index?keyword=x" + name));
                 Assert.Contains("\"Username\":\"" + name, site.Get("ManagerLog/Load?page=1&limit=100000"));
 
-                var answer = site.Send(HttpMethod.Get, "ManagerLog/Delete?ids=" + rows[0].Id + "," + rows[1].Id + ",0");
+                var answer = site.Send(HttpMethod.Post, "ManagerLog/Delete", "ids", rows[0].Id + "," + rows[1].Id + ",0");
                 Assert.Equal(HttpStatusCode.Redirect, answer.StatusCode);
             }
             using (var db = Database.Factory())
@@ -148,10 +148,16 @@ namespace Manage.Tests
                 Assert.Contains("name=\"Username\"", site.Get("Manager/Add"));
                 var answer = site.Send(HttpMethod.Post, "Manager/Add", "RoleId", "1", "Username", user.Account, "Password", "p");
                 Assert.Equal("/Error/NotAuthority", answer.Headers.Location.ToString());
+                foreach (var path in new[] { "Manager/Edit?id=1", "Role/Edit?id=1", "ManagerLog/Load?page=1&limit=1", "ResourceManager/ShowList" })
+                    Assert.Equal("/Error/NotAuthority", site.Send(HttpMethod.Get, path).Headers.Location?.ToString());
+                Assert.Equal("/Error/NotAuthority", site.Send(HttpMethod.Post, "Applications/Add", "Name", user.Account).Headers.Location?.ToString());
                 Assert.Contains("没有权限", site.Get("Error/NotAuthority"));
             }
             using (var db = Database.Factory())
+            {
                 Assert.False(db.Get().Set<Manager>().Any(m => m.Username == user.Account));
+                Assert.False(db.Get().Set<Application>().Any(a => a.Name == user.Account));
+            }
         }
 
         [Fact]

@@ -90,6 +90,7 @@ namespace Manage.Tests
                 Assert.Contains("<td>最后上报时间</td>", site.Get("DataAuthority/List?tablename=MonitorCenterList"));
                 var redirect = site.Send(HttpMethod.Get, "DataAuthority/LoadTable?tablename=AccessuserList&page=2&limit=5&orgId=o");
                 Assert.Equal("/Customer/Load?page=2&limit=5&orgId=o", redirect.Headers.Location.OriginalString);
+                Assert.Equal("/", site.Send(HttpMethod.Get, "DataAuthority/LoadTable?tablename=&page=2&limit=5").Headers.Location.OriginalString);
 
                 site.Post("RelevanceManager/AssignDataAuthority", "type", "UserDataAuthority", "firstId", userId, "tablename", table, "dataId", "d1", "secIds", "view", "secIds", "edit");
                 site.Post("RelevanceManager/AssignDataAuthority", "type", "RoleDataAuthority", "firstId", roleId, "tablename", table, "dataId", "d2", "secIds", "delete");

@@ -200,7 +200,7 @@ namespace Manage.Tests
                 var answer = JObject.Parse(site.Post("Customer/Setting", form));
                 Assert.Equal("任务执行:mail;sms,任务类型:Sequential,任务生效:" + new DateTime(2030, 1, 2, 8, 30, 0) + ",每隔:15分钟执行,报警方式:Minute", (string)answer["taskplan"]);
                 Assert.Contains("\"y\"", site.Post("Customer/Setting", "TaskDes", k + "b", "TaskType", "2", "weekday", "1,3", "BeginDate", "2030-01-02", "BeginTime", "09:00",
-                    "ExecuteType", "2", "ExecuteTime", "08:00;18:30", "alertType", "2", "taskAction", "mail", "SendEmail", "f@x.cn", "SendEmailPwd", "p", "Action", "add"));
+                    "ExecuteType", "2", "ExecuteTime", "08:00;18:30;later", "alertType", "2", "taskAction", "mail", "SendEmail", "f@x.cn", "SendEmailPwd", "p", "Action", "add"));
                 var a = Read(c => c.Set<TaskInfo>().Single(t => t.TaskDes == k + "a"));
                 Assert.Equal("mail;sms", a.TaskType);
                 Assert.Contains("|tasktype=4|", a.TaskMes);
@@ -208,13 +208,17 @@ namespace Manage.Tests
                 var b = Read(c => c.Set<TaskInfo>().Single(t => t.TaskDes == k + "b")).TaskMes;
                 Assert.Contains("|tasktype=5|", b);
                 Assert.Contains("|DayOfWeeks=1;3|", b);
-                Assert.Contains("|TigerType=4|DefinedTigerTime=08:00;18:30", b);
+                Assert.EndsWith("|TigerType=4|DefinedTigerTime=08:00;18:30", b);
 
                 form[1] = k + "c";
                 form[form.Length - 3] = "update";
                 form[form.Length - 1] = a.TaskID.ToString();
+                form[19] = "";
                 Assert.Contains("\"y\"", site.Post("Customer/Setting", form));
-                Assert.Equal(k + "c", Read(c => c.Set<TaskInfo>().Single(t => t.TaskID == a.TaskID)).TaskDes);
+                var c2 = Read(c => c.Set<TaskInfo>().Single(t => t.TaskID == a.TaskID));
+                Assert.Equal(k + "c", c2.TaskDes);
+                Assert.Equal("p", c2.Email_Pwd);
+                Assert.Equal("", (string)JObject.Parse(site.Post("Customer/GetTaskInfo", "id", a.TaskID.ToString()))["task"]["pwd"]);
                 form[form.Length - 1] = "0";
                 Assert.Contains("任务不存在或已被删除", site.Post("Customer/Setting", form));
                 form[15] = "";

@@ -40,7 +40,7 @@ namespace Manage.Tests
             Assert.Equal(1, (int)Scalar("select count(*) from ManagerRole where IsSys = 1"));
             Assert.Equal(navigation, Scalar("select count(*) from Navigation"));
             Assert.Equal("/Home/Main", Scalar("select LinkUrl from Navigation where Id = 1"));
-            Assert.Equal(7, (int)Scalar("select count(*) from Module m join Module p on m.ParentId = p.Id where p.Name = N'权限管理'"));
+            Assert.Equal(8, (int)Scalar("select count(*) from Module m join Module p on m.ParentId = p.Id where p.Name = N'权限管理'"));
         }
 
         [Fact]

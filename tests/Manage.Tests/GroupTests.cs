@@ -60,6 +60,7 @@ namespace Manage.Tests
                 Assert.Equal(new[] { tag + "a-pc2", tag + "a-pc1", tag + "a-pc0" }, all["result"].Select(m => (string)m["HostedMachineName"]));
                 Assert.All(all["result"], m => Assert.Equal("desc-a", (string)m["Name"]));
                 Assert.Equal(3, count(new string[0]));
+                Assert.Equal(tag + "a-pc1", (string)list(new[] { "orderName", "desc", "pageIndex", "2", "pageSize", "1" })["result"].Single()["HostedMachineName"]);
 
                 Assert.Equal(2, list(new[] { "regState", "1" })["result"].Count());
                 Assert.Equal(2, count(new[] { "regState", "1" }));

@@ -204,6 +204,7 @@ namespace Manage.Tests
                 var figures = "name:'" + province + "',value:[100," + count + "," + exceptions + ",";
                 Assert.Contains(figures, map());
                 Assert.Contains(figures, site.Get("Home/GetExceptionDataAllbyProvince?province=" + Uri.EscapeDataString(province)));
+                Assert.StartsWith("{name:'x\\u0027y',", site.Get("Home/GetExceptionDataAllbyProvince?province=x%27y"));
 
                 var list = JToken.Parse(site.Get("Home/GetExceptionData")).ToString();
                 Assert.Contains(province + " " + t + "-slight 1台机器 轻微异常", list);

@@ -34,7 +34,7 @@ namespace Manage.Tests
 
                 Assert.Contains("value=\"******\"", site.Get("Manager/Edit?id=" + added.Id));
                 Assert.Equal(HttpStatusCode.NotFound, site.Send(HttpMethod.Get, "Manager/Edit?id=0").StatusCode);
-                Assert.Contains("\"y\"", site.Post("Manager/Edit", "Id", added.Id.ToString(), "RoleId", "1", "Username", a, "Password", "******", "RealName", "A2", "IsLock", "1"));
+                Assert.Contains("\"y\"", site.Post("Manager/Edit", "Id", added.Id.ToString(), "RoleId", "1", "Username", "admin", "Password", "******", "RealName", "A2", "IsLock", "1"));
                 Assert.Contains("用户不存在", site.Post("Manager/Edit", "RoleId", "1", "Username", Rows.NewId("x"), "Password", "x"));
                 var edited = Rows.Where<Manager>(m => m.Username == a).FirstOrDefault();
                 Assert.Equal(added.Password, edited.Password);
@@ -43,11 +43,11 @@ namespace Manage.Tests
 
                 var admin = Rows.Where<Manager>(m => m.Username == "admin").FirstOrDefault();
                 Assert.Contains("value=\"admin\"", site.Get("Manager/Edit?id=" + admin.Id));
-                Assert.Contains("\"y\"", site.Post("Manager/Edit", "RoleId", "1", "Username", "admin", "Password", "******", "RealName", admin.RealName));
+                Assert.Contains("\"y\"", site.Post("Manager/Edit", "Id", admin.Id.ToString(), "RoleId", "1", "Username", "admin", "Password", "******", "RealName", admin.RealName));
                 Assert.Equal(admin.Password, Rows.Where<Manager>(m => m.Username == "admin").FirstOrDefault().Password);
 
                 var ids = string.Join(",", admin.Id, added.Id, Rows.Where<Manager>(m => m.Username == b).FirstOrDefault().Id, 0);
-                Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Get, "Manager/Delete?ids=" + ids).StatusCode);
+                Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Post, "Manager/Delete", "ids", ids).StatusCode);
             }
             Assert.Null(Rows.Where<Manager>(m => m.Username == a || m.Username == b).FirstOrDefault());
             Assert.NotNull(Rows.Where<Manager>(m => m.Username == "admin").FirstOrDefault());
@@ -85,7 +85,8 @@ namespace Manage.Tests
                 Assert.Equal(r1 + "b", Rows.Where<ManagerRole>(r => r.Id == role1.Id).FirstOrDefault().RoleName);
                 Assert.Equal("sys_manager:Edit", rights(role1.Id));
 
-                Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Get, "Role/Delete?ids=" + role1.Id + "," + role2.Id + ",1").StatusCode);
+                Assert.Equal(HttpStatusCode.NotFound, site.Send(HttpMethod.Get, "Role/Delete?ids=" + role1.Id).StatusCode);
+                Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Post, "Role/Delete", "ids", role1.Id + "," + role2.Id + ",1").StatusCode);
                 Assert.Null(Rows.Where<ManagerRole>(r => r.Id == role1.Id || r.Id == role2.Id).FirstOrDefault());
                 Assert.Equal("", rights(role1.Id));
                 Assert.NotNull(Rows.Where<ManagerRole>(r => r.Id == 1).FirstOrDefault());
@@ -117,7 +118,7 @@ namespace Manage.Tests
                 Assert.Equal("T1b|0|Edit", edited.Title + "|" + edited.ParentId + "|" + edited.ActionType);
 
                 var nav2 = Rows.Where<Navigation>(n => n.Name == n2).FirstOrDefault();
-                Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Get, "Navigation/Delete?ids=" + nav1.Id + "," + nav2.Id).StatusCode);
+                Assert.Equal(HttpStatusCode.Redirect, site.Send(HttpMethod.Post, "Navigation/Delete", "ids", nav1.Id + "," + nav2.Id).StatusCode);
             }
             Assert.Null(Rows.Where<Navigation>(n => n.Name == n1 || n.Name == n2).FirstOrDefault());
         }

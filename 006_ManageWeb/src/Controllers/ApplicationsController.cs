@@ -1,5 +1,6 @@
 using Infrastructure;
 using Manage.Service;
+using Manage.Mvc.Models;
 using Manage.Web.Core;
 using OpenAuth.App;
 using OpenAuth.App.Request;
@@ -39,6 +40,7 @@ namespace Manage.Web.Controllers
         /// Fully qualified because System.Web.Http and System.Web.Mvc are both imported and both
         /// define HttpPost.
         /// </summary>
+        [Authenticate]
         [System.Web.Mvc.HttpPost]
         public String Delete(string[] ids)
         {
@@ -58,6 +60,7 @@ namespace Manage.Web.Controllers
             return JsonHelper.Instance.Serialize(result);
         }
 
+        [Authenticate]
         [System.Web.Mvc.HttpPost]
         public String Add(Application obj)
         {
@@ -76,6 +79,7 @@ namespace Manage.Web.Controllers
             return JsonHelper.Instance.Serialize(result);
         }
 
+        [Authenticate]
         [System.Web.Mvc.HttpPost]
         public String Update(Application obj)
         {

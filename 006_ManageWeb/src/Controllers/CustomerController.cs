@@ -282,7 +282,7 @@ namespace Manage.Web.Controllers
                 model.TaskType == 0 ||
                 !DateTime.TryParse(model.BeginDate + " " + model.BeginTime, out starttime) ||
                 string.IsNullOrEmpty(model.SendEmail) ||
-                string.IsNullOrEmpty(model.SendEmailPwd)
+                (string.IsNullOrEmpty(model.SendEmailPwd) && model.Action != "update")
                 )
             {
                 return Json(new { status = "n", message = "参数有误" });
@@ -309,6 +309,7 @@ namespace Manage.Web.Controllers
                 {
                     return Json(new { status = "n", message = "时间格式不正确，格式应为：##:##;##:##　或　未设置执行时间" });
                 }
+                model.ExecuteTime = times.TrimEnd(';');
             }
 
             var taskPlanInfo = new TaskPlanInfo();
@@ -363,7 +364,8 @@ namespace Manage.Web.Controllers
                     return Json(new { status = "n", message = "任务不存在或已被删除" });
                 }
                 existmodel.Email_From = model.SendEmail;
-                existmodel.Email_Pwd = model.SendEmailPwd;
+                // An empty password keeps the stored one, which GetTaskInfo does not hand out.
+                existmodel.Email_Pwd = string.IsNullOrEmpty(model.SendEmailPwd) ? existmodel.Email_Pwd : model.SendEmailPwd;
                 existmodel.Email_Tos = Request.Form["emails"];
                 existmodel.TaskType = taskaction;
                 existmodel.TaskMes = taskPlan;
@@ -756,7 +758,7 @@ namespace Manage.Web.Controllers
                 perweekday = weekdays,
                 fixedexecutetime = executeTime,
                 emailfrom = task.Email_From,
-                pwd = task.Email_Pwd,
+                pwd = "",
                 emails = task.Email_Tos,
                 taskdes = task.TaskDes
             };

@@ -153,7 +153,9 @@ namespace Manage.Web.Controllers
             {
                 tablename = "Customer";
             }
-            return this.Redirect("/" + tablename + "/" + "Load" + $"?page={request.page}&limit={request.limit}&orgId={request.orgId}");
+            var url = "/" + tablename + "/" + "Load" + $"?page={request.page}&limit={request.limit}&orgId={request.orgId}";
+            // Only a path of this site; anything else, such as "//host", goes to the home page.
+            return this.Redirect(Url.IsLocalUrl(url) ? url : "/");
 
         }
 

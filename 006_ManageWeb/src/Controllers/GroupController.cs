@@ -52,9 +52,8 @@ namespace Manage.Web.Controllers
         public ActionResult SelectList(int pageIndex = 1, int pageSize = 10, int groupId = 0, int regState = -1, string userId = "", string keyword = "",
             string orderName = "", string orderMode = "", string orderPowerState = "", string orderReg = "", string orderUserName = "", string orderConnectionUser = "")
         {
-            // pageIndex and pageSize are not passed on, so every matching machine comes back in
-            // one response, in the order the service applies.
-            var result = machinesService.GetListByPaging(1, int.MaxValue, groupId, regState, userId, keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser);
+            // One page of the matching machines, in the order the service applies.
+            var result = machinesService.GetListByPaging(pageIndex, pageSize, groupId, regState, userId, keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser);
             var model = Mapper.Map<System.Collections.Generic.List<MachinesViewModel>>(result);
             foreach (var item in model)
             {

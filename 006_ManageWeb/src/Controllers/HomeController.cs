@@ -349,7 +349,7 @@ namespace Manage.Web.Controllers
             {
                 stb.Append("[");
                 stb.Append("{");
-                stb.Append("name:'" + area + "',");
+                stb.Append("name:'" + HttpUtility.JavaScriptStringEncode(area) + "',");
                 var exceptionByProvince = exceptionAll.Where(u => u.Province == area);
                 stb.Append("value:[" + 100 + "," + exceptionByProvince.Count() + "," + exceptionByProvince.Where(u => u.IsException == 1).Count() + "," + exceptionByProvince.Where(u => u.IsException == 1 && u.ExceptionLevel == 1).Count() + "]},");
                 stb.Append("]");
@@ -367,7 +367,7 @@ namespace Manage.Web.Controllers
             StringBuilder stb = new StringBuilder();
             var exceptionAll = accessuserService.StatisticsList(province).Where(u => u.Province == province);
             stb.Append("{");
-            stb.Append("name:'" + province + "',");
+            stb.Append("name:'" + HttpUtility.JavaScriptStringEncode(province) + "',");
             stb.Append("value:[" + 100 + "," + exceptionAll.Count() + "," + exceptionAll.Where(u => u.IsException == 1).Count() + "," + exceptionAll.Where(u => u.IsException == 1 && u.ExceptionLevel == 1).Count() + "]},");
             return (stb.ToString());
         }
@@ -376,7 +376,7 @@ namespace Manage.Web.Controllers
         {
             StaticsByAreaModel staticsByAreaModel = new StaticsByAreaModel();
             var exceptionAll = accessuserService.StatisticsList(area);
-            var exceptionResult = area == "全国" ? exceptionAll : exceptionAll.Where(u => u.Province == area);
+            var exceptionResult = area == "全国" || area == "" ? exceptionAll : exceptionAll.Where(u => u.Province == area);
             int sceneNumber = 0;
             int hostNumber = 0;
             foreach (var item in exceptionResult)

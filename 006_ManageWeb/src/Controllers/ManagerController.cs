@@ -35,7 +35,7 @@ namespace Manage.Web.Controllers
 
             int totalCount;
             var managerViewModels = Mapper.Map<List<ManagerViewModel>>(
-                managerService.GetListByPaging(page, pageSize, m => m.Id.ToString(), "", m => m.Username.Contains(keyword), out totalCount));
+                managerService.GetListByPaging(page, pageSize, m => m.Id.ToString("D10"), "", m => m.Username.Contains(keyword), out totalCount));
 
             foreach (var item in managerViewModels)
             {
@@ -102,6 +102,7 @@ namespace Manage.Web.Controllers
             return Json(new { n = "y", i = "成功" });
         }
 
+        [Authenticate]
         public ActionResult Edit(int? id)
         {
             if (id == null)
@@ -132,7 +133,7 @@ namespace Manage.Web.Controllers
                 return Json(new { n = "n", i = "提交信息有误" });
             }
 
-            var manager = managerService.Get(model.Username);
+            var manager = managerService.Get(model.Id);
             if (manager == null)
             {
                 return Json(new { n = "n", i = "用户不存在或已被删除" });
@@ -147,12 +148,13 @@ namespace Manage.Web.Controllers
             manager.RoleId = model.RoleId;
 
             managerService.Update(manager);
-            AddAdminLog(ActionEnum.新增.ToString(), "更新管理员" + model.Username);
+            AddAdminLog(ActionEnum.Update.ToString(), "更新管理员" + model.Username);
 
             return Json(new { n = "y", i = "成功" });
         }
 
         [Authenticate]
+        [HttpPost]
         public ActionResult Delete(string ids)
         {
             var idarr = ids.Split(',');

@@ -38,6 +38,7 @@ namespace Manage.Web.Controllers
         }
 
         [Authenticate]
+        [System.Web.Mvc.HttpPost]
         public ActionResult Delete(string ids)
         {
             var idarr = ids.Split(',');
@@ -50,6 +51,7 @@ namespace Manage.Web.Controllers
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
+        [Authenticate]
         public string Load([FromUri]OpenAuth.App.Request.QueryUserListReq request)
         {
             var result = new OpenAuth.App.Response.TableData();

@@ -486,7 +486,8 @@ namespace Manage.Web.Controllers
             string filename = JsonPath + "//Catalog.json";
             List<Catalog> catalogold = new List<Catalog>();
             catalogold = JsonHelperNew.LoadDeSerializeListFromFile<Catalog>(filename);
-            return catalogold.Where(u => u.DisplayName == _CatalogName).FirstOrDefault().Description;
+            // A name with no entry in the catalog file stays as it is.
+            return catalogold.Where(u => u.DisplayName == _CatalogName).FirstOrDefault()?.Description ?? _CatalogName;
         }
         //在线数
         public string GetOpenNum(string userId, int uid, List<Manage.Model.Models.Machines> machineslst)

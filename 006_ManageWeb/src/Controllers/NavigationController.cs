@@ -159,6 +159,7 @@ namespace Manage.Web.Controllers
         }
 
         [Authenticate]
+        [HttpPost]
         public ActionResult Delete(string ids)
         {
             var navId = ids.Split(',');

@@ -39,6 +39,7 @@ namespace Manage.Web.Controllers
         /// <summary>
         /// 获取资源列表
         /// </summary>
+        [Authenticate]
         public JsonResult ShowList()
         {
             List<Resource> list = service.LoadAll();

@@ -150,6 +150,7 @@ namespace Manage.Web.Controllers
             return roleValueList;
         }
 
+        [Authenticate]
         public ActionResult Edit(int? id)
         {
             if (id == null)
@@ -189,6 +190,7 @@ namespace Manage.Web.Controllers
         }
 
         [Authenticate]
+        [HttpPost]
         public ActionResult Delete(string ids)
         {
             var roIds = ids.Split(',');
