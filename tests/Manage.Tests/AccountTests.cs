@@ -164,8 +164,8 @@ namespace Manage.Tests
         public void TheDemoVersionRefusesAPostOfAnAuthenticateAction()
         {
             var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "006_ManageWeb", "Web.config"))) dir = dir.Parent;
-            var config = Path.Combine(dir.FullName, "006_ManageWeb", "Web.config");
+            while (!File.Exists(Path.Combine(dir.FullName, "Manage.Web", "Web.config"))) dir = dir.Parent;
+            var config = Path.Combine(dir.FullName, "Manage.Web", "Web.config");
             var text = File.ReadAllText(config);
             const string setting = "<add key=\"version\" value=\"\" />";
             Assert.Contains(setting, text);
