@@ -107,7 +107,7 @@ namespace TaskCenter
 							double key = double.Parse(String.Format("{0}", dtmTmp.TimeOfDay.TotalSeconds));
 							if (!_TigerTimes.ContainsKey(key))
 							{
-								_TigerTimes.Add(key, d.ToString());
+								_TigerTimes.Add(key, d);
 							}
 						}
 					}
