@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Manage.Model.Models;
 using Manage.Data.Infrastructure;
-using Manage.Data.Repositories;
 using Newtonsoft.Json;
 using Manage.Core.Common;
 using Manage.Data;
