@@ -55,10 +55,10 @@ namespace Manage.Data.Repository
         /// </summary>
         public string GetCategoryName(string categoryId)
         {
-            var @do = base.Get(u => u.Id == categoryId);
-            if (@do != null)
+            var category = base.Get(u => u.Id == categoryId);
+            if (category != null)
             {
-                return @do.Name;
+                return category.Name;
             }
             return string.Empty;
         }
