@@ -63,9 +63,9 @@ namespace Manage.Data.Infrastructure
 
         public virtual void Delete(Expression<Func<T, bool>> where)
         {
-            foreach (T obj in dbset.Where(where).ToList())
+            foreach (T entity in dbset.Where(where).ToList())
             {
-                dbset.Remove(obj);
+                dbset.Remove(entity);
             }
         }
 
