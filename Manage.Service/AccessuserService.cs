@@ -4,7 +4,6 @@ using System.Linq;
 using Manage.Data.Infrastructure;
 using Manage.Data.Repository;
 using Manage.Model.Models;
-using Manage.Core.Utilities;
 using System.Linq.Expressions;
 using Manage.Model.View;
 

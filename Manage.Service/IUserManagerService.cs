@@ -1,4 +1,3 @@
-using Manage.Core.Windows;
 using Manage.Model.Models;
 using Newtonsoft.Json.Linq;
 using System;
