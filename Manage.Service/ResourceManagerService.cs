@@ -118,8 +118,7 @@ namespace Manage.Service
 
         public int GetResourceCntInOrg(string categoryId)
         {
-            var res=resRepository.GetAll();
-            var resCount = res.Count();
+            var resCount = resRepository.GetAll().Count();
             // An empty categoryId counts every resource; otherwise only resources under the ids
             // from GetSubIds are counted.
             if (categoryId!=string.Empty)
