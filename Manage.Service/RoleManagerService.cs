@@ -45,7 +45,7 @@ namespace Manage.Service
             Role model = obj.ToObject<Role>();
             // Example: "o1,o2" becomes ["o1","o2"]. Each ToLookup below puts every one of these
             // ids under the single key model.Id.
-            string[] orgIds = obj["OrganizationIds"].ToString().Split(',').Select(id => id.ToString()).ToArray();
+            string[] orgIds = obj["OrganizationIds"].ToString().Split(',');
             if (model.Id == string.Empty)
             {
                 model.CreateTime = DateTime.Now;
