@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Mvc;
-using Manage.Web.Areas.SecurityCenter;
 using OpenAuth.App.Response;
 using OpenAuth.App.Request;
 using OpenAuth.App;
