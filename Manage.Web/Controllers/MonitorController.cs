@@ -74,8 +74,8 @@ namespace Manage.Web.Controllers
                     string filename = JsonPath + "//DetectionStateInfo.json";
                     List<DetectionStateInfo> detectionStateInfolst = new List<DetectionStateInfo>();
                     detectionStateInfolst = JsonHelperNew.LoadDeSerializeListFromFile<DetectionStateInfo>(filename);
-                    dic.Add("DesktopNum", detectionStateInfolst.Sum(o => (int)o.CountsOfTotal).ToString());
-                    dic.Add("NotRegisterNum", detectionStateInfolst.Sum(o => (int)o.CountsOfUnregist).ToString());
+                    dic.Add("DesktopNum", detectionStateInfolst.Sum(o => o.CountsOfTotal).ToString());
+                    dic.Add("NotRegisterNum", detectionStateInfolst.Sum(o => o.CountsOfUnregist).ToString());
                 }
                 catch
                 {
@@ -292,7 +292,7 @@ namespace Manage.Web.Controllers
                     string filename = JsonPath + "//DetectionStateInfo.json";
                     List<DetectionStateInfo> detectionStateInfolst = new List<DetectionStateInfo>();
                     detectionStateInfolst = JsonHelperNew.LoadDeSerializeListFromFile<DetectionStateInfo>(filename);
-                    var SessionNumberTemp = detectionStateInfolst.Sum(u => (int)u.CountsOfSession);
+                    var SessionNumberTemp = detectionStateInfolst.Sum(u => u.CountsOfSession);
                     var SessionNumber = SessionNumberTemp.ToString();
                     dic.Add("SessionNumber", SessionNumber);
                 }
@@ -373,7 +373,7 @@ namespace Manage.Web.Controllers
                     List<Manage.Web.ViewModels.MachinesViewModel> totallist_machindes = new List<MachinesViewModel>();
                     foreach (var item in desktopnameinfolst)
                     {
-                        var machinelst = Mapper.Map<List<MachinesViewModel>>(machinesService.GetListByPagingByMonitor(machineslst, 1, int.MaxValue, (int)item.DesktopGroupUid, regState, users.AccessUserID.ToString(), keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser));
+                        var machinelst = Mapper.Map<List<MachinesViewModel>>(machinesService.GetListByPagingByMonitor(machineslst, 1, int.MaxValue, item.DesktopGroupUid, regState, users.AccessUserID.ToString(), keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser));
                         foreach (var item2 in machinelst)
                         {
                             var desktopgroup = desktopGrouplstold.Where(u => u.Uid == item2.DesktopGroupUid).FirstOrDefault();
