@@ -149,7 +149,6 @@ namespace Manage.Web.Controllers
                     string filename = JsonPath + "//DetectionStateInfo.json";
                     string accessuserfilename = JsonPath + "//Accessuser.json";
                     Accessuser accessuser = JsonHelperNew.LoadDeSerializeObjFromFile<Accessuser>(accessuserfilename);
-                    List<DetectionStateInfo> detectionStateInfolst = new List<DetectionStateInfo>();
                     var detectionStateInfolstNew = JsonHelperNew.LoadDeSerializeListFromFile<DetectionStateInfo>(filename).Select(u => new
                      {
                          u.DesktopName,
@@ -292,8 +291,7 @@ namespace Manage.Web.Controllers
                     string filename = JsonPath + "//DetectionStateInfo.json";
                     List<DetectionStateInfo> detectionStateInfolst = new List<DetectionStateInfo>();
                     detectionStateInfolst = JsonHelperNew.LoadDeSerializeListFromFile<DetectionStateInfo>(filename);
-                    var SessionNumberTemp = detectionStateInfolst.Sum(u => u.CountsOfSession);
-                    var SessionNumber = SessionNumberTemp.ToString();
+                    var SessionNumber = detectionStateInfolst.Sum(u => u.CountsOfSession).ToString();
                     dic.Add("SessionNumber", SessionNumber);
                 }
                 catch
