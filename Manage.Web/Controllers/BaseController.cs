@@ -87,8 +87,7 @@ namespace Manage.Web.Controllers
         /// </summary>  
         public User GetAdminInfo()
         {
-            object result = HttpContext.Session["__manager_info"];
-            return result as User;
+            return HttpContext.Session["__manager_info"] as User;
         }
         #endregion
 

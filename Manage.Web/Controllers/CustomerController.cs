@@ -684,9 +684,7 @@ namespace Manage.Web.Controllers
                 return Json(new { status = "n", message = "参数有误" });
             }
             string[] arr = ids.Split(',');
-            bool tag = accessuserService.UpdateVersion(arr, activedDate);
-
-            if (!tag)
+            if (!accessuserService.UpdateVersion(arr, activedDate))
             {
                 return Json(new { status = "n", message = "失败" });
             }
