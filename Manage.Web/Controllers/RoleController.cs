@@ -4,6 +4,7 @@ using System.Text;
 using System.Web.Mvc;
 using AutoMapper;
 using Manage.Core.Common;
+using Manage.Model.Enum;
 using Manage.Model.Models;
 using Manage.Mvc.Models;
 using Manage.Service;
@@ -38,11 +39,11 @@ namespace Manage.Web.Controllers
         {
             var items = new List<SelectListItem>();
             items.Add(new SelectListItem() { Value = "", Text = "请选择..." });
-            if (roleType < 2)//超级管理员
+            if (roleType < (int)RoleType.普通用户)//超级管理员
             {
-                items.Add(new SelectListItem() { Value = "1", Text = "超级管理员" , Selected = roleType == 1});
+                items.Add(new SelectListItem() { Value = "1", Text = "超级管理员" , Selected = roleType == (int)RoleType.超级管理员});
             }
-            items.Add(new SelectListItem() { Value = "2", Text = "普通用户", Selected = roleType==2 });
+            items.Add(new SelectListItem() { Value = "2", Text = "普通用户", Selected = roleType==(int)RoleType.普通用户 });
             return items;
         }
 
@@ -122,7 +123,7 @@ namespace Manage.Web.Controllers
             var roleValueList = new List<ManagerRoleValue>();
             var list = navigationService.GetList();
 
-            if (roleType==1)
+            if (roleType==(int)RoleType.超级管理员)
             {
                 return roleValueList;
             }
