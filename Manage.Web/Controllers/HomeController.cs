@@ -150,11 +150,11 @@ namespace Manage.Web.Controllers
         public string Load([System.Web.Http.FromUri] QueryUserListReq request)
         {
             TableData result = new TableData();
-            var findEmployeess = accessuserService.StatisticsListLoad();
-            result.data = findEmployeess.OrderBy(u => u.LastActivityTime)
+            var statisticsList = accessuserService.StatisticsListLoad();
+            result.data = statisticsList.OrderBy(u => u.LastActivityTime)
                .Skip((request.page - 1) * request.limit)
                .Take(request.limit).ToList();
-            result.count = findEmployeess.Count();
+            result.count = statisticsList.Count();
             return Infrastructure.JsonHelper.Instance.Serialize(result);
         }
         /// <summary>
@@ -249,11 +249,11 @@ namespace Manage.Web.Controllers
         [HttpPost]
         public JsonResult SelectCount(string keyword = "", string province= "", string shcoolstatus ="", string concurrency = "", string nodesktop = "", string shutdown = "", string norigster = "", string havesession = "", string haveException = "")
         {
-            var dataList = 0;
+            var totalCount = 0;
             if (user.User.Account.ToLower() == "system")
             {
-                dataList = accessuserService.SelectCount(keyword,  province, shcoolstatus, concurrency, nodesktop, shutdown, norigster, havesession, haveException);
-                return Json(new { result = "y", msg = "成功", data = dataList});
+                totalCount = accessuserService.SelectCount(keyword,  province, shcoolstatus, concurrency, nodesktop, shutdown, norigster, havesession, haveException);
+                return Json(new { result = "y", msg = "成功", data = totalCount});
             }
             else
             {
@@ -493,16 +493,16 @@ namespace Manage.Web.Controllers
               orderRegisterNum);
                 dataList = dataList.Where(u => u.Province == province);
             }
-            List<Dictionary<string, string>> stb = new List<Dictionary<string, string>>();
+            List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
             foreach (var accessuserView in dataList)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("name", accessuserView.UnitName);
                 dic.Add("value", accessuserView.AccessUserID.ToString());
                 dic.Add("IsException", accessuserView.IsException.ToString());
-                stb.Add(dic);
+                rows.Add(dic);
             }
-            return Infrastructure.JsonHelper.Instance.Serialize(stb);
+            return Infrastructure.JsonHelper.Instance.Serialize(rows);
         }
         /// <summary>
         /// 查询场景数和异常数。
@@ -543,7 +543,7 @@ namespace Manage.Web.Controllers
         [HttpPost]
         public string GetdesktopGroupList(string AccessUserID)
         {
-            List<Dictionary<string, string>> stb = new List<Dictionary<string, string>>();
+            List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
             var dataList = desktopGroupService.GetListByUserIdNew(AccessUserID, out int totalCount);
 
             foreach (var item in dataList)
@@ -585,9 +585,9 @@ namespace Manage.Web.Controllers
                     }
                 }
                 dic.Add("IsException", itemIsException);
-                stb.Add(dic);
+                rows.Add(dic);
             }
-            return Infrastructure.JsonHelper.Instance.Serialize(stb);
+            return Infrastructure.JsonHelper.Instance.Serialize(rows);
         }
         /// <summary>
         /// 查询活动会话总数
@@ -624,17 +624,17 @@ namespace Manage.Web.Controllers
             if (groupId == 0)
             {
 
-                var dataList1 = desktopGroupService.GetListByUserIdNew(userId, out int totalCount);
+                var desktopGroups = desktopGroupService.GetListByUserIdNew(userId, out int totalCount);
                 List<MachinesViewModel> computerListAll = new List<MachinesViewModel>();
-                foreach (var item in dataList1)
+                foreach (var item in desktopGroups)
                 {
                     List<MachinesViewModel> computerlist = Mapper.Map<List<MachinesViewModel>>(machinesService.GetListByPaging(1, int.MaxValue, item.Uid, regState, userId, keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser));
-                    foreach (var a in computerlist)//遍历实体类集合
+                    foreach (var machine in computerlist)//遍历实体类集合
                     {
-                        var b = desktopGroupService.Get(a.DesktopGroupUid);//查询对应uid的实体类
-                        if (b != null)
+                        var desktopGroup = desktopGroupService.Get(machine.DesktopGroupUid);//查询对应uid的实体类
+                        if (desktopGroup != null)
                         {
-                            a.Name = string.IsNullOrEmpty(b.DefaultDescription) ? b.PublishedName : b.DefaultDescription;
+                            machine.Name = string.IsNullOrEmpty(desktopGroup.DefaultDescription) ? desktopGroup.PublishedName : desktopGroup.DefaultDescription;
                             //给实体类查询后的某一属性赋值
                         }
                     }
@@ -658,12 +658,12 @@ namespace Manage.Web.Controllers
                 pageSize = pageSize < 1 ? 12 : pageSize;
                 var dataList = machinesService.GetListByPaging(pageIndex, pageSize, groupId, regState, userId, keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser);
                 List<MachinesViewModel> computerlist = Mapper.Map<List<MachinesViewModel>>(dataList);
-                foreach (var a in computerlist)//遍历实体类集合
+                foreach (var machine in computerlist)//遍历实体类集合
                 {
-                    var b = desktopGroupService.Get(a.DesktopGroupUid);//查询对应uid的实体类
-                    if (b != null)
+                    var desktopGroup = desktopGroupService.Get(machine.DesktopGroupUid);//查询对应uid的实体类
+                    if (desktopGroup != null)
                     {
-                        a.Name = string.IsNullOrEmpty(b.DefaultDescription) ? b.PublishedName : b.DefaultDescription;
+                        machine.Name = string.IsNullOrEmpty(desktopGroup.DefaultDescription) ? desktopGroup.PublishedName : desktopGroup.DefaultDescription;
                         //给实体类查询后的某一属性赋值
                     }
                 }
@@ -704,15 +704,15 @@ namespace Manage.Web.Controllers
             }
             else
             {
-                var dataList1 = desktopGroupService.GetListByUserIdNew(userId, out int totalCount).Where(u => u.Uid == groupId);
-                int closeNum = machinesService.GetListByPaging(1, int.MaxValue, groupId, regState, userId, keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser).Where(u => u.InMaintenanceMode).Count();
-                if (!dataList1.Any())
+                var desktopGroups = desktopGroupService.GetListByUserIdNew(userId, out int totalCount).Where(u => u.Uid == groupId);
+                int maintenanceNum = machinesService.GetListByPaging(1, int.MaxValue, groupId, regState, userId, keyword, orderName, orderMode, orderPowerState, orderReg, orderUserName, orderConnectionUser).Where(u => u.InMaintenanceMode).Count();
+                if (!desktopGroups.Any())
                 {
                     return Infrastructure.JsonHelper.Instance.Serialize(new { result = "n", msg = "没有记录" });
                 }
                 else
                 {
-                    return Infrastructure.JsonHelper.Instance.Serialize(new { result = "y", msg = "成功", description = dataList1.FirstOrDefault().Description, openNum = dataList1.Sum(u => u.NotRegisterNum), closeNum = dataList1.Sum(u => u.CloseNum), maintenanceNum = closeNum });
+                    return Infrastructure.JsonHelper.Instance.Serialize(new { result = "y", msg = "成功", description = desktopGroups.FirstOrDefault().Description, openNum = desktopGroups.Sum(u => u.NotRegisterNum), closeNum = desktopGroups.Sum(u => u.CloseNum), maintenanceNum });
                 }
             }
 
@@ -727,14 +727,14 @@ namespace Manage.Web.Controllers
         [HttpPost]
         public string GetDropDownBySchool(string userId)
         {
-            var dataList1 = desktopGroupService.GetListByUserId(1, int.MaxValue, userId, "", out int totalCount);
-            if (!dataList1.Any())
+            var desktopGroups = desktopGroupService.GetListByUserId(1, int.MaxValue, userId, "", out int totalCount);
+            if (!desktopGroups.Any())
             {
                 return Infrastructure.JsonHelper.Instance.Serialize(new { result = "n", msg = "没有记录" });
             }
             else
             {
-                return Infrastructure.JsonHelper.Instance.Serialize(new { result = "y", msg = "成功", data = dataList1 });
+                return Infrastructure.JsonHelper.Instance.Serialize(new { result = "y", msg = "成功", data = desktopGroups });
             }
         }
         /// <summary>
