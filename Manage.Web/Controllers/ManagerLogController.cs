@@ -22,9 +22,9 @@ namespace Manage.Web.Controllers
         [Authenticate]
         public ActionResult Index(int page = 1, int pageSize = 0, string keyword = "")
         {
-            var prefixPageSize = Utils.GetPageSize();
+            var defaultPageSize = Utils.GetPageSize();
             page = page < 1 ? 1 : page;
-            pageSize = pageSize < 1 ? prefixPageSize : pageSize;
+            pageSize = pageSize < 1 ? defaultPageSize : pageSize;
 
             var modelList = managerLogService.GetListByPaging(page - 1, pageSize, keyword);
             var managerLogViewModels = Mapper.Map<List<ManagerLogViewModel>>(modelList);
