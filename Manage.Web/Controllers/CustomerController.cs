@@ -198,16 +198,16 @@ namespace Manage.Web.Controllers
             {
                 return Json(new { status = "n", message = "提交信息有误" });
             }
-            var existsall = accessuserService.Get(model.AccessUserID);
-            if (existsall == null)
+            var existmodel = accessuserService.Get(model.AccessUserID);
+            if (existmodel == null)
             {
                 return Json(new { status = "n", message = "用户不存在或已被删除" });
             }
-            accessuserService.Detach(existsall);
+            accessuserService.Detach(existmodel);
 
             var accessuser = Mapper.Map<Accessuser>(model);
             //如果密码没有修改则仍采用原密码
-            accessuser.LoginPass = model.LoginPass == defaultpassword ? existsall.LoginPass : model.LoginPass;
+            accessuser.LoginPass = model.LoginPass == defaultpassword ? existmodel.LoginPass : model.LoginPass;
             accessuserService.Update(accessuser);
             AddAdminLog(ActionEnum.Update.ToString(), "修改客户" + model.LoginUser);
             return Json(new { status = "y", message = "成功" });
@@ -224,10 +224,10 @@ namespace Manage.Web.Controllers
             {
                 string[] idArr = ids.Split(',');
                 //记录操作日志
-                var Content = accessuserService.SelectUnitNameList(idArr);
+                var unitNames = accessuserService.SelectUnitNameList(idArr);
                 accessuserService.Delete(idArr);
-                var strUnitName = string.Join(",", Content);
-                if (Content.Count > 0)
+                var strUnitName = string.Join(",", unitNames);
+                if (unitNames.Count > 0)
                 {
                     AddAdminLog(ActionEnum.Delete.ToString(), "删除客户：" + strUnitName);
                 }
