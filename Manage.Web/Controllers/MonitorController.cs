@@ -141,7 +141,7 @@ namespace Manage.Web.Controllers
         [HttpPost]
         public string GetdesktopGroupList(string AccessUserID)
         {
-            var dic = new List<Dictionary<string, string>>();
+            var rows = new List<Dictionary<string, string>>();
             if (Islocal == "True")
             {
                 try
@@ -208,7 +208,7 @@ namespace Manage.Web.Controllers
                             IsException = "严重异常";
                         }
                         d.Add("IsException", IsException);
-                        dic.Add(d);
+                        rows.Add(d);
                     }
                 }
                 catch (Exception)
@@ -269,10 +269,10 @@ namespace Manage.Web.Controllers
                         IsException = "严重异常";
                     }
                     dicitem.Add("IsException", IsException);
-                    dic.Add(dicitem);
+                    rows.Add(dicitem);
                 }
             }
-            return JsonHelper.Instance.Serialize(dic);
+            return JsonHelper.Instance.Serialize(rows);
         }
 
         /// <summary>
