@@ -2,7 +2,6 @@ using AutoMapper;
 using Infrastructure;
 using Manage.Core.Common;
 using Manage.Core.Common.Enums;
-using Manage.Model.Common;
 using Manage.Model.Models;
 using Manage.Model.View;
 using Manage.Service;
